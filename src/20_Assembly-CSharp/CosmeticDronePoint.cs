@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CosmeticDronePoint : MonoBehaviour
+{
+    public HardpointLocation location;
+}

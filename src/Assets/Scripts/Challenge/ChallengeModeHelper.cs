@@ -1,0 +1,8 @@
+using UnityEngine;
+using FMODUnity;
+
+public class ChallengeModeHelper : MonoBehaviour
+{
+    public bool challengeLoaded = false;
+    
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ChampionInboundOnEnable : MonoBehaviour
+{
+    void Start()
+    {
+        FindObjectOfType<LootboxAwardGUIEnabler>().Champions();
+    }
+}

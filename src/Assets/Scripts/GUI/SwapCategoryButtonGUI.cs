@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class SwapCategoryButtonGUI : MonoBehaviour
+{
+    public CosmeticGUI cosmeticGUI;
+    public CosmeticType cosmeticCategory;
+
+    public void Clicked()
+    {
+        cosmeticGUI.SwapCosmeticPanels(cosmeticCategory);
+    }
+}

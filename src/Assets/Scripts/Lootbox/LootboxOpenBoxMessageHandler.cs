@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LootboxOpenBoxMessageHandler : MonoBehaviour
+{
+    public void FinishedAnimation()
+    {
+        FindObjectOfType<LootboxGUIPopupOpenBox>().AnimationFinished();
+    }
+}

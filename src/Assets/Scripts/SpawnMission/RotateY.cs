@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class RotateY : MonoBehaviour
+{
+    public float speed;
+
+    // Update is called once per frame
+    void Update()
+    {
+        transform.Rotate(new Vector3(0, speed * Time.timeScale, 0));
+    }
+
+    public void StartRotate()
+    {
+        this.enabled = true;
+    }
+
+    public void StopRotate()
+    {
+        this.enabled = false;
+    }
+}

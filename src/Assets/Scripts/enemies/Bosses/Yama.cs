@@ -1,0 +1,245 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class Yama : BossBase {
+	public bool startAttack;
+	public float speed;			//the boss awakens when it is able to move
+	public float rotationSpeed;		//the rate at which the boss will turn towards the player
+	public float strafeForce;		//when between a distance and angle, the boss will try to outmaneuver the player by performing this action
+	public float strafeCutOff = 0.5f;		//when the boss has passed this percentage mark the boss will no longer randomly perform certain tasks
+	public ParticleSystem sparks, fire;	//when the boss is close to death, it will generate certain effects and effects status
+	public float startSparks = 0.4f,
+				 startFire = 0.15f;
+	public AudioSource startScream;		//alerts the player that the boss has awoken
+	new Transform aiTarget;		//we need this to obtain the transform of the player when we are calculating our distance
+	public GameObject yamaEntranceBubble;
+
+	//animation parameters
+	public bool deathUsesParticleSystem;			//if true, the boss uses a particle effect for the death effect, otherwise, it uses the method of animations
+	public bool noAnimationOnDeath;				//if true, the boss won't play an animation on death, you need to trigger the end death animation through code
+	public Animator yamaAnimator;					//used for anim triggers
+	public string deathAnimationTrigger;			//what animation to trigger on death if no particle system effect
+	public Transform deathEffectEmitPosition;
+	public string[] effectsToUse;		//A collection of effect strings, which we will then use to create an effect inside the Dictionary collection
+
+	public Dictionary<string, EffectsItem> effectList;		//A collection of effects
+
+	public float deathRollForceMax, deathRollForceMin;	//used for the dying roll flair
+
+	//Anger flair
+	bool angry;
+	public float angryMovementSpeed, angryRotationSpeed;
+
+	//Our custom flair for splitting the health bar into quarters upon reaching the anger state
+	[Header("Hulk SMASH")]
+	public float damageToTakeOnAnger = 0.15f;
+
+	public string objectiveSliderName = "Yama, God of Death";
+
+	//If the boss doesn't use special flags as a way to mark a flag as called, you can spawn them without a collider/trigger
+	//and it will instead spawn when a certain flag has been set by the stroycontroller
+	[Header("Flag Stuff")]
+	public string startFlag;		//used in-case the boss spawning is tied to a flag
+	public string setFlagOnDeath;		//used in-case we want to set a flag, this is usally set for flags tied to quests
+	StoryFlag sf_startFlag, sf_DeathFlag;	//A cached copy of every flag this boss will have involved with
+
+	public string dieOnFlagSet;			//if not anim er particles, this will kill the boss if the flag is set
+	StoryFlag sf_dieFlag;				//A cached copy of dieOnFlagSet
+
+	//boss state variables
+
+	bool deathSequence;				//when the boss is triggered for death this will enable for true
+	ObjectiveSlider objs;			//the slider for the scenario
+	float healthPercentage;			//used to check what's going on with our health indicator
+	bool hasDeathRoll;				//this will disable rolling
+
+	public override void DoDamage(BaseProjectile proj, float damage, DamageType typeOfDamage){
+		if (proj != null && !proj.fullDamageBoss){
+			health -= proj.bossDamage;
+			if (ChallengeController.instance != null && ChallengeController.instance.insideChallenge){
+				ChallengeController.instance.UpdateStat(ChallengeController.ChallengeStatType.DamageDealt, proj.bossDamage);
+			}
+		}else if (angry){
+			health -= damage * damageToTakeOnAnger;
+			if (ChallengeController.instance != null && ChallengeController.instance.insideChallenge){
+				ChallengeController.instance.UpdateStat(ChallengeController.ChallengeStatType.DamageDealt, damage * damageToTakeOnAnger);
+			}
+		}else{
+			health -= damage;
+			if (ChallengeController.instance != null && ChallengeController.instance.insideChallenge){
+				ChallengeController.instance.UpdateStat(ChallengeController.ChallengeStatType.DamageDealt, damage);
+			}
+		}
+
+		if (health <= 0){
+			isDead = true;
+		}
+	}
+
+	void Start () {
+		base.Start();
+
+		//set up our internals
+		aiTarget = aiAgent.target.transform;		//aiAgent is set by base but we don't have access to it yet
+
+		//set up flags
+		sf_startFlag = StoryController.controller.findFlagByTag(startFlag);
+
+		sf_DeathFlag = StoryController.controller.findFlagByTag(setFlagOnDeath);
+
+		sf_dieFlag = StoryController.controller.findFlagByTag(dieOnFlagSet);
+
+		effectList = new Dictionary<string, EffectsItem>();
+
+		//create multiple dictionary entries based on how many effects we are using
+		for (int i = 0; i < effectsToUse.Length; i++){
+			if (effectsToUse[i] != string.Empty){		//if we're not setting an empty value
+				if (EffectsController.effectscontroller.GetParticleByID(effectsToUse[i]) != null){	//check that it's a valid ID
+					effectList.Add(effectsToUse[i], EffectsController.effectscontroller.GetParticleByID(effectsToUse[i]));
+				}
+			}
+		}
+
+		//start
+		AudioController.music.StartBossMode();
+	}
+		
+	void Update () {
+		if (deathSequence){				//if the death sequence has started, do not run this code
+			return;						//any extra calls will cause the boss to end death action
+		}
+
+		//first, check if the start flag is set
+		if (sf_startFlag != null){
+			if (sf_startFlag.set && !startAttack){
+				startAttack = true;
+
+				if (startScream != null){
+					startScream.Play();
+				}
+				aiAgent.canMove = true;	//the boss has awoken
+				aiAgent.canSearch = true;
+				AudioController.music.StartBossModeAudio();
+				if (yamaEntranceBubble){
+					yamaEntranceBubble.SetActive (true);
+				}
+			}
+		}
+
+		if (startAttack){		//now, check if the attack has started
+			if (!objs){		//first, get a health bar
+				objs = GuiController.report.GetFreeObjectiveSlider();
+				objs.SetObjectiveName(objectiveSliderName);
+			}else{
+				objs.ReportPercentage(health / startHealth);	//update our status in realtime now
+			}
+
+			//look at the boss (base class functionality)
+			base.Update();
+
+			if (messages.Contains(BossWeaponMessage.Angry)){
+				angry = true;
+				aiAgent.speed = angryMovementSpeed;
+				aiAgent.turningSpeed = angryRotationSpeed;
+			}
+
+			if (!isDead) {		//do all of our cheeky nonsense
+				//check for special settings
+				//blocking
+				if (blocking){
+					aiAgent.speed = speed * blocking.movementSpeed;
+					aiAgent.turningSpeed = rotationSpeed * blocking.rotationSpeed;
+				}else if (bwcache){//regen out of strafe
+					aiAgent.speed = speed * bwcache.movementSpeed;
+					aiAgent.turningSpeed = rotationSpeed * bwcache.rotationSpeed;
+				}else{//normal
+					aiAgent.speed = speed;
+					aiAgent.turningSpeed = rotationSpeed;
+				}
+
+				//if in main menu, stop moving
+				if (ShipController.control.isMainMenu == true){
+					aiAgent.speed = 0;
+					aiAgent.turningSpeed = 0;
+				}
+
+				//calculate our health ratio
+				healthPercentage = health / startHealth;
+
+				if (healthPercentage < startSparks && !(sparks.isPlaying)){
+					sparks.Play();
+				}
+
+				if (healthPercentage < startFire && !(fire.isPlaying)){
+					fire.Play();
+				}
+
+				//check for speech bubbles
+				for (int i = 0; i < speechBubbles.Length; i++){
+					if (speechBubbles[i].healthPercentage > healthPercentage && !speechBubbles[i].said){
+						speechBubbles[i].said = true;
+						speechBubbles[i].bubble.SetActive(true);
+					}
+				}
+			}else{		//we are going down
+				//first, delete our objective
+				if (objs){
+					GuiController.report.ReturnObjectiveSlider(objs);
+				}
+
+				if (!hasDeathRoll){
+					hasDeathRoll = true;
+					rb.angularDrag = 0.0f;
+					rb.AddTorque(Random.insideUnitSphere * (Random.Range(deathRollForceMin, deathRollForceMax)), ForceMode.Impulse);
+
+					for (int i = 0; i < movementMeshes.Length; i++){
+						movementMeshes[i].SetActive(false);
+					}
+				}
+
+				aiAgent.canMove = false;
+				aiAgent.canSearch = false;
+
+				//now set our kill flag, if any
+				if (sf_DeathFlag != null){
+					sf_DeathFlag.set = true;
+				}
+
+				//now check if our killed flag is set
+				if (sf_dieFlag != null){
+					if (sf_dieFlag.set && !deathSequence){
+						deathSequence = true;
+						if (deathUsesParticleSystem == true){
+							if (deathEffect != null){
+								deathEffect.Emit(transformCache.position, transformCache.forward, 1, true);
+							}
+
+							AudioController.music.StopBossModeAudio();
+							AudioController.music.SetMusic("ambient", false, null);
+
+							if (noAnimationOnDeath == true){
+								YamaFinish();		//close the boss straight away
+							}
+						}else{
+							yamaAnimator.SetTrigger(deathAnimationTrigger);
+							AudioController.music.StopBossModeAudio();
+							AudioController.music.SetMusic("ambient", false, null);
+						}
+					}
+				}
+			}
+		}
+	}
+
+	//Animation events
+	public void StartEffect(string effectstring){
+		if (effectList.ContainsKey(effectstring)){
+			effectList[effectstring].Emit(deathEffectEmitPosition.position, deathEffectEmitPosition.forward, 1, true);
+		}
+	}
+
+	public void YamaFinish(){
+		DropResources();
+		Destroy(this.gameObject);
+	}
+}

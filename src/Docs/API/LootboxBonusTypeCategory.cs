@@ -1,0 +1,9 @@
+public enum LootboxBonusTypeCategory
+{
+	Weapon,
+	Movement,
+	Resources,
+	Utility,
+	Health,
+	Progression
+}

@@ -1,0 +1,4 @@
+public interface LootboxInterface
+{
+	void disableMe();
+}

@@ -1,0 +1,10 @@
+public enum MothershipButton
+{
+	None,
+	Map,
+	Turret,
+	Upgrade,
+	Customize,
+	Lootboxes,
+	Store
+}

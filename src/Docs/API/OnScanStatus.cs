@@ -1,0 +1,3 @@
+using Pathfinding;
+
+public delegate void OnScanStatus(Progress progress);

@@ -1,0 +1,4 @@
+public interface PAICustomParticleGenerator
+{
+	void ApplyParticles();
+}

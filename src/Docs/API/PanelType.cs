@@ -1,0 +1,11 @@
+public enum PanelType
+{
+	WarpLocation,
+	HardPointInfo,
+	HardPointSelect,
+	SubsystemSelect,
+	SubsystemInfo,
+	ResearchItem,
+	Loadout,
+	MissingWeapon
+}

@@ -1,0 +1,8 @@
+public enum PathLog
+{
+	None,
+	Normal,
+	Heavy,
+	InGame,
+	OnlyErrors
+}

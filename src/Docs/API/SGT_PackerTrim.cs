@@ -1,0 +1,7 @@
+public enum SGT_PackerTrim
+{
+	None,
+	Transparent,
+	Colour,
+	Auto
+}

@@ -1,0 +1,5 @@
+public enum SGT_ShadowOccluder
+{
+	Ring,
+	Planet
+}

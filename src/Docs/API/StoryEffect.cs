@@ -1,0 +1,7 @@
+public enum StoryEffect
+{
+	None,
+	Shake,
+	Warning,
+	Static
+}

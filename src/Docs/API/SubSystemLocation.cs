@@ -1,0 +1,7 @@
+public enum SubSystemLocation
+{
+	Location1,
+	Location2,
+	Location3,
+	Location4
+}

@@ -1,0 +1,6 @@
+public enum SubsystemLayout
+{
+	DiamondLeft,
+	DiamondRight,
+	Split
+}

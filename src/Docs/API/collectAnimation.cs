@@ -1,0 +1,6 @@
+public enum collectAnimation
+{
+	Shrink,
+	Fizzle,
+	Explode
+}

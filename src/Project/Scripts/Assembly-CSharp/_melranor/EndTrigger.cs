@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public abstract class EndTrigger : MonoBehaviour
+{
+    public virtual void Activate()
+	{
+
+	}
+
+    public virtual bool HasActivated()
+	{
+        return false;
+	}
+
+}

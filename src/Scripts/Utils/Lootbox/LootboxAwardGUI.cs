@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class LootboxAwardGUI : MonoBehaviour
+{
+    public void Finish()
+    {
+        gameObject.SetActive(false);
+    }
+    
+}

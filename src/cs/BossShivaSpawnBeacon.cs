@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class BossShivaSpawnBeacon : BossWeapon
+{
+    public override BossWeaponMessage Fire()
+    {
+        if (isInRange() && !isBlocked && fireReady && !hasStartedFire)
+        {
+            projectileFireTimer = -projectileFireTime;
+            hasStartedFire = true;
+            fireTimer = 0;
+            spawnTimer = 0;
+            leftToSpawn = spawnQuantity;
+
+            ShivaEffects.instance.FireSpawnBeacon();
+        }
+
+        if (isFiring)
+        {
+            if (leftToSpawn <= 0)
+            {
+                ResetTimer();
+            }
+
+            spawnTimer -= Time.deltaTime;
+
+            if (spawnTimer <= 0)
+            {
+                spawnTimer = timeBetweenSpawn;
+
+                leftToSpawn--;
+
+                spawnee = ThreatSpawn.spawncontrol.RequestEnemy(enemyType[UnityEngine.Random.Range(0, enemyType.Length)], bossWave);
+                if (spawnee != null)
+                {
+                    spawnee.isSpawning = true;
+                    spawnee.Spawn(spawnPosition.position + StarMaths.randomPointInsideCircleMinDistance(maximumSpawnDistance, minimumSpawnDistance));
+                    spawnee.threatWave = null;
+                    spawnee.OrbChances(orbHullChance, orbPowerChance, orbBoostChance, orbSurgeChance);
+                }
+            }
+        }
+        else
+        {
+            if (hasStartedFire)
+            {
+                hasStartedFire = false;
+            }
+        }
+        return BossWeaponMessage.Nothing;
+    }
+
+    public override void Interrupt()
+    {
+        if (hasStartedFire)
+        {
+            hasStartedFire = false;
+        }
+    }
+
+    public override bool IsBlocking()
+    {
+        if (isFiring && preventOtherFire)
+        {
+            return true;
+        }
+        return false;
+    }
+
+    public override float Priority(List<BossWeaponMessage> message)
+    {
+        if (isFiring)
+        {
+            return 1;
+        }
+
+        if (!fireReady)
+        {
+            return 0;
+        }
+
+        if (message.Contains(BossWeaponMessage.Angry))
+        {
+            damageMultiplier = angryDamageMultiplier;
+        }
+
+        prioritycache = basePriority;
+
+        prioritycache += Mathf.Clamp(priorityCurve.Evaluate(targetDistance / Range), 0, 0.7f);
+
+        if (CombatController.combatcontroller.JustUsedDeployableDLA() || CombatController.combatcontroller.JustUsedDeployableLaser() || CombatController.combatcontroller.JustUsedDeployableRailgun() || CombatController.combatcontroller.JustUsedDeployableRocket())
+        {
+            prioritycache += 0.3f;
+        }
+
+        if (CombatController.combatcontroller.JustUsedMines() || CombatController.combatcontroller.JustUsedQuantumMine())
+        {
+            prioritycache += 0.15f;
+        }
+
+        if (CombatController.combatcontroller.playerHealthMAV > 0.5f)
+        {
+            prioritycache += 0.1f;
+        }
+
+        if (ShipController.control.gameShield / ShipController.control.ShipShield() > 0.5f)
+        {
+            prioritycache += 0.1f;
+        }
+
+        if (ShipController.control.gameFuel / ShipController.control.ShipFuel() < 0.2f)
+        {
+            prioritycache += 0.2f;
+        }
+
+        return Mathf.Clamp(prioritycache, 0, 1);
+    }
+
+    // Use this for initialization
+    void Start()
+    {
+        base.Start();
+        transformcache = transform;
+    }
+
+    public float damagePerSecond;
+    public bool hasStartedFire = false;
+
+    public EnemyTypes[] enemyType;
+    public bool bossWave;
+
+    public int spawnQuantity;
+    int leftToSpawn;
+
+    public float timeBetweenSpawn;
+    float spawnTimer;
+
+    public float maximumSpawnDistance = 50;
+    public float minimumSpawnDistance = 10;
+
+    BaseEnemy spawnee;
+
+    public Transform spawnPosition;
+
+    Transform transformcache;
+
+    float prioritycache;
+    float damagecache;
+
+    public float orbHullChance;
+    public float orbPowerChance;
+    public float orbBoostChance;
+    public float orbSurgeChance;
+}

@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class SubSystemData
+{
+	public SubSystemType subSystemType;
+
+	public SubSystemLocation subSystemLocation;
+}
