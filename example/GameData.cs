@@ -5,7 +5,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public static class GameData
+public static partial class GameData
 {
     // ---- levels ----
     public const string LevelOneTag = "levelOne";

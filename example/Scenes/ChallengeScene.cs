@@ -23,7 +23,7 @@ using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-public static class ChallengeScene
+public static partial class ChallengeScene
 {
     public const string SceneName = GameData.ChallengeScene;
     public const string MainMenuSceneName = "MainMenu3";

@@ -16,7 +16,7 @@ using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-public static class EndlessScene
+public static partial class EndlessScene
 {
     public const string MainMenuSceneName = "MainMenu3";
 

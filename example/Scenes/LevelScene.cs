@@ -19,7 +19,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-public static class LevelScene
+public static partial class LevelScene
 {
     public const string SceneName = "Level1";
 

@@ -11,7 +11,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using TMPro;
 
-public static class MainMenuScene
+public static partial class MainMenuScene
 {
     /// <summary>Setting: the news server ("http://127.0.0.1:port"). MenuMessage's messageURL* fields point at it with
     /// the paths of their placeholders; unset, at the server stand-in's default port on this machine.</summary>

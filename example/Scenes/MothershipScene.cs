@@ -12,7 +12,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using TMPro;
 
-public static class MothershipScene
+public static partial class MothershipScene
 {
     /// <summary>The hub's LevelController tag: no level has it, so the hub's launch loads the current level.</summary>
     public const string HubTag = "mothership";

@@ -7,7 +7,7 @@ using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-public static class StartupScene
+public static partial class StartupScene
 {
     /// <summary>Setting: the leaderboard server ("http://127.0.0.1:port"). LeaderboardController's url* fields point
     /// at it with the paths of their placeholders; unset, at the server stand-in's default port on this machine
