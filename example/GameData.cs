@@ -494,6 +494,7 @@ public static partial class GameData
             Cosmetic("skin_gold", CosmeticType.Skin, "Gold hull", true, false, 0),
             Cosmetic("antenna_dish", CosmeticType.Antenna, "Dish antenna", false, true, 20000),
             Cosmetic("topper_fin", CosmeticType.Topper, "Tail fin", false, true, 20000),
+            Cosmetic(TrailCosmeticTag, CosmeticType.RocketTrail, "Ion trail", false, true, 20000),
         };
     }
 
@@ -579,5 +580,6 @@ public static partial class GameData
         Resources.Register("Story/" + LevelOneTag, new TextAsset(LevelOneStoryXml));
         Resources.Register("Cosmetic/AntennaHeads/antenna_dish", EngineHost.CreatePrefab("antenna_dish"));
         Resources.Register("Cosmetic/Topper/topper_fin", EngineHost.CreatePrefab("topper_fin"));
+        RegisterCosmeticArt();
     }
 }

@@ -270,6 +270,7 @@ public static partial class LevelScene
                 g.maxStunTime = 3f;
             });
             Script<PlayerShieldHit>(go, p => p.shieldLayer = 1 << Prefabs.PlayerLayer);
+            Script<CosmeticLoader>(go, l => { l.defaultTrail = trail.gameObject; MothershipScene.CosmeticPoints(l, hull); });
 
             // the hardpoints: WeaponControl puts the weapon of each one's HardpointData under it
             for (int i = 0; i < GameData.HardpointTags.Length; i++)

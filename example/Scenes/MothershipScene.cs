@@ -141,6 +141,7 @@ public static partial class MothershipScene
         BaseEngineTrail trail = Kit.Add<BaseEngineTrail>("DefaultTrail", ship.transform);
         CosmeticLoader loader = ship.AddComponent<CosmeticLoader>();
         loader.defaultTrail = trail.gameObject;
+        CosmeticPoints(loader);
         Kit.Fill(loader);
         ship.SetActive(true);
         return ship;
@@ -571,6 +572,7 @@ public static partial class MothershipScene
         CosmeticLoader loader = ship.AddComponent<CosmeticLoader>();
         loader.previewManager = true;
         loader.defaultTrail = trail.gameObject;
+        CosmeticPoints(loader);
         Kit.Fill(loader);
         ship.SetActive(true);
         foreach (Transform child in root.transform)

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests
@@ -68,6 +69,43 @@ namespace Game.Tests
             Assert.False(cosmetics.equippedByTag("crown"));
             Assert.Equal("600 RU", item.itemPrice.text);
             Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void EquippedCosmeticsShowOnTheHangarThePreviewAndTheFlyingShip()
+        {
+            LevelWorld.Mothership(() =>
+            {
+                ShipController.control.Resources = 200000;
+                foreach (string tag in new[] { "topper_fin", "antenna_dish", GameData.TrailCosmeticTag, "skin_crimson" })
+                {
+                    CosmeticController.instance.PurchaseUsingRU(tag);
+                    CosmeticController.instance.EquipItem(tag);
+                }
+            });
+            Shows(MothershipScene.Ship.GetComponent<CosmeticLoader>());
+
+            EventSystem.Click(MothershipScene.CustomizeButton.gameObject);
+            EngineHost.Run(2);
+            Shows(CosmeticPreviewScene.instance.GetComponentInChildren<CosmeticLoader>());
+
+            LevelWorld.NewGame(GameData.LevelOneTag);
+            CosmeticLoader flying = LevelScene.Ship.GetComponent<CosmeticLoader>();
+            Shows(flying);
+            // the ship's engine drives the equipped trail
+            Assert.Same(flying.trailPoint.GetComponentInChildren<BaseEngineTrail>(), LevelScene.Ship.GetComponent<MoveTowards>().engineTrail);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        /// <summary>The ship shows the equipped topper, antenna and trail (not its default trail) and wears the skin.</summary>
+        static void Shows(CosmeticLoader ship)
+        {
+            Assert.StartsWith("topper_fin", ship.topperPoint.transform.GetChild(0).name);
+            Assert.True(ship.topperPoint.transform.GetChild(0).gameObject.activeInHierarchy);
+            Assert.True(ship.antennaPoint.transform.GetChild(0).gameObject.activeInHierarchy);
+            Assert.True(ship.trailPoint.transform.GetChild(0).gameObject.activeInHierarchy);
+            Assert.False(ship.defaultTrail.activeSelf);
+            Assert.StartsWith("skin_crimson", ship.skinMesh[0].sharedMaterial.name);
         }
 
         [Fact]
