@@ -120,6 +120,7 @@ public static partial class LevelScene
         Ship = BuildShip();
         BuildSubsystems(combat);
         BuildCamera();
+        BuildDebugTools();
         BuildWorld();
         BuildStory();
         SubsystemBar = BuildSubsystemBar();
@@ -160,6 +161,7 @@ public static partial class LevelScene
             ReturnToBase = back.AddComponent<Button>();
             ReturnToBase.onClick.AddListener(() => ShipController.control.ReturnToMenu(true));
             g.returnToBaseGO = back;
+            BuildHudControls(g);
         });
     }
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -11,14 +12,10 @@ namespace Game.Tests
         static DeathScreenGUI Screen { get { return GuiController.report.DeathScreenGO.GetComponent<DeathScreenGUI>(); } }
         static GameObject Model { get { return LevelScene.Ship.transform.Find("Model").gameObject; } }
 
-        /// <summary>The level (intro told) with the death screen's nanocore shop, as the HUD holds it.</summary>
+        /// <summary>The level (intro told) with that many nanocores.</summary>
         static void Fly(int nanocores)
         {
-            LevelWorld.EnterLevel(() =>
-            {
-                GameObject shop = Screen.nanocoreShopPopup;
-                Kit.Fill(shop.AddComponent<DeathShopGUI>());
-            }, "introTold");
+            LevelWorld.EnterLevel(null, "introTold");
             LootboxController.instance.RespawnCores = nanocores;
             EngineHost.Run(Frames(0.5f));
         }
@@ -95,9 +92,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WithoutANanocoreTheDeathScreenOpensTheNanocoreShop()
+        public void WithoutANanocoreTheShopSellsOneAndASpentCoreStaysSpentAfterTheWayBack()
         {
             Fly(0);
+            int used = LootboxController.instance.RespawnCoresUsed;
             Kill();
             EngineHost.Run(Frames(2.5f));
             Assert.True(GuiController.report.DeathScreenGO.activeSelf);
@@ -112,13 +110,14 @@ namespace Game.Tests
             Assert.Equal("5 Nanocores\n<size=-5><b>$3.99</b></size>", shop.fiveNanoCoreText.text);
 
             // the store answers unpaid: nothing is given
-            Screen.BuyNanocore("onenanocore");
+            Assert.True(EventSystem.Click(LevelScene.BuyOneNanocoreButton.gameObject));
             EngineHost.Step();
             Assert.Equal(0, LootboxController.instance.RespawnCores);
 
             // paid: the core arrives, the count shows it, and it brings the ship back
             GooglePlayBilling.AnswerPaid("onenanocore");
-            Screen.BuyNanocore("onenanocore");
+            EventSystem.Click(Screen.useNanocoreButton.gameObject);
+            Assert.True(EventSystem.Click(LevelScene.BuyOneNanocoreButton.gameObject));
             EngineHost.Step();
             Assert.Equal(1, LootboxController.instance.RespawnCores);
             Assert.Equal("1", Screen.nanocoreCount.text);
@@ -126,7 +125,20 @@ namespace Game.Tests
             EngineHost.Step();
             Assert.False(CombatController.combatcontroller.IsPlayerDead());
             Assert.Equal(0, LootboxController.instance.RespawnCores);
+
+            // dead again with no core: the death screen's way back leads to the mothership
+            Kill();
+            EngineHost.Run(Frames(2.5f));
+            Assert.True(EventSystem.Click(LevelScene.DeathReturnButton.gameObject));
+            Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "Mothership", 5));
+            Assert.False(ShipController.control.leftSuccessfully);
             Assert.Empty(EngineHost.Exceptions);
+
+            // the core bought and spent is gone for good
+            ProgressionWorld.Restart(dataFolder);
+            LevelWorld.Startup();
+            Assert.Equal(0, LootboxController.instance.RespawnCores);
+            Assert.Equal(used + 1, LootboxController.instance.RespawnCoresUsed);
         }
 
         [Fact]

@@ -1,34 +1,43 @@
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests
 {
+    /// <summary>Job 24: the level's debug tools, each on its key, the FPS counter and the HUD's cheat button.</summary>
     public class DebugToolTests : EngineTest
     {
+        static void Fly() { LevelWorld.EnterLevel(null, "introTold"); }
+
+        /// <summary>The key down for one frame, then up.</summary>
+        static void Press(KeyCode key)
+        {
+            Input.PressKey(key);
+            EngineHost.Step();
+            Input.ReleaseKey(key);
+        }
+
         [Fact]
         public void DebugTools_SlowMoKeysSlowTheGameDown()
         {
-            new GameObject("SlowMo").AddComponent<SlowMoController>();
-
-            Input.PressKey(KeyCode.Alpha5);
-            EngineHost.Step();
-            Input.ReleaseKey(KeyCode.Alpha5);
+            Fly();
+            Press(KeyCode.Alpha5);
             float before = Time.time;
             EngineHost.Run(60);
 
             Assert.Equal(0.5f, Time.timeScale);
             Assert.Equal(0.5f, Time.time - before, 3);
 
-            Input.PressKey(KeyCode.Alpha0);
-            EngineHost.Step();
+            Press(KeyCode.Alpha0);
             Assert.Equal(1f, Time.timeScale);
         }
 
         [Fact]
         public void TheFpsCounterSettlesOnTheFrameTime()
         {
-            FPSCounter counter = new GameObject("FPSCounter").AddComponent<FPSCounter>();
+            Fly();
+            FPSCounter counter = Object.FindObjectOfType<FPSCounter>();
 
             EngineHost.Run(120);
 
@@ -40,35 +49,81 @@ namespace Game.Tests
         [Fact]
         public void TheCameraPullUpKeyHidesTheHudAndLiftsTheCameraInSlowMotion()
         {
-            CameraFollow follow = Kit.Add<CameraFollow>("MainCamera");
-            GameObject hud = new GameObject("HUD");
-            Kit.Add<CameraPullUp>("CameraPullUp", null, p => { p.theCam = follow.gameObject; p.hud = hud; p.camFollowScript = follow; });
-            EngineHost.Step();
+            Fly();
+            CameraFollow follow = Object.FindObjectOfType<CameraFollow>();
+            Transform camera = Camera.main.transform;
+            float z = camera.localPosition.z;
 
-            Input.PressKey(KeyCode.Space);
+            Press(KeyCode.Space);
             EngineHost.Run(Frames(10.5f));
 
-            Assert.False(hud.activeSelf);
+            Assert.False(GuiController.report.gameObject.activeSelf);
             Assert.False(follow.enabled);
             Assert.Equal(0.5f, Time.timeScale);
-            Assert.Equal(-20f, follow.transform.localPosition.z, 2);
+            Assert.Equal(z - 20f, camera.localPosition.z, 2);
             Assert.Empty(EngineHost.Exceptions);
         }
 
         [Fact]
-        public void TheFiftyThousandCheatAddsToTheLevelsCollectedResources()
+        public void TheHudKeyHidesTheHudOverAResourceFieldAndShowsItAgain()
         {
-            ProgressionWorld.Controllers(ship => ship.levelData = new[] { new LevelData { leveltag = "levelOne", resourcesCollected = 10 } });
-            Kit.Add<StoryController>("StoryController", null, s => s.levelStory = new LevelStory[0]);
-            Kit.Add<LevelController>("LevelController", null, l => l.levelTag = "levelOne");
-            // the HUD's own start needs the level's combat controller; the cheat does not
-            GameObject hud = new GameObject("HUD");
-            hud.SetActive(false);
-            GuiController gui = hud.AddComponent<GuiController>();
+            Fly();
+            Press(LevelScene.HudKey);
+            EngineHost.Step();
+            Assert.False(GuiController.report.gameObject.activeSelf);
+            Assert.True(Object.FindObjectsOfType<Resource>().Length > 500);
 
-            gui.AddFiftyThousandResourcesToLevelController();
+            Press(LevelScene.HudKey);
+            Assert.True(GuiController.report.gameObject.activeSelf);
+            Assert.True(Object.FindObjectOfType<CameraFollow>().enabled);
+            Assert.Empty(EngineHost.Exceptions);
+        }
 
-            Assert.Equal(50010, ShipController.control.FindLevelDataByTag("levelOne").resourcesCollected);
+        [Fact]
+        public void TheWaveKeyLaunchesTheWaveAtOnce()
+        {
+            LevelWorld.EnterLevel(null, "introTold", "enemiesArrived");
+            ThreatWave wave = LevelScene.Spawner.waves[0];
+            Assert.Equal(0, wave.currentEnemies);
+
+            Press(LevelScene.WaveKey);
+            EngineHost.Step();
+            Assert.True(wave.currentEnemies > 0);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void TheWeaponSwapKeyFitsTheNextLoadout()
+        {
+            Fly();
+            Press(LevelScene.WeaponSwapKey);
+            EngineHost.Run(Frames(1f));
+
+            Assert.Equal(WeaponType.Missile1, ShipController.control.GetHardpointData(GameData.HardpointTags[0]).currentWeaponType);
+            Assert.NotNull(LevelScene.Ship.GetComponentInChildren<MissileTurret>());
+            Assert.Null(LevelScene.Ship.GetComponentInChildren<LaserTurret>());
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void TheLicenceReadoutOnlyShowsTheLicence()
+        {
+            Fly();
+            EngineHost.Step();
+            Assert.Equal("Adfree bool: False, haslicense bool: False", LevelScene.LicenceReadout.text.text);
+            Assert.False(ShipController.control.hasLicense);
+        }
+
+        [Fact]
+        public void TheFiftyThousandButtonAddsToTheLevelsCollectedResources()
+        {
+            Fly();
+            LevelData level = ShipController.control.FindLevelDataByTag(GameData.LevelOneTag);
+            int collected = level.resourcesCollected;
+
+            Assert.True(EventSystem.Click(LevelScene.AddFiftyThousandButton.gameObject));
+
+            Assert.Equal(collected + 50000, level.resourcesCollected);
             Assert.Empty(EngineHost.Exceptions);
         }
     }

@@ -44,6 +44,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheJoystickSchemeSteersTheShipByTheHudsStick()
+        {
+            LevelWorld.EnterLevel(() => ShipController.control.controlscheme = ControlScheme.VirtualJoystick, "introTold");
+            Vector3 start = Ship.position;
+
+            // the stick held forward and to the right: the ship turns that way and flies off
+            LevelScene.Joystick.SetDirection(new Vector2(0.5f, 1f));
+            EngineHost.Run(Frames(2f));
+            Assert.True(Ship.position.z > start.z + 1f, "ship at " + Ship.position);
+            Assert.True(Ship.position.x > start.x + 0.5f, "ship at " + Ship.position);
+            Assert.True(Engine.Move);
+
+            // let go: it stops pushing
+            LevelScene.Joystick.Release();
+            EngineHost.Run(Frames(0.5f));
+            Assert.False(Engine.Move);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
         public void ShipTurnsToATargetBehindItBeforeThrusting()
         {
             Fly();

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests
@@ -202,10 +203,11 @@ namespace Game.Tests
             Assert.True(EngineHost.RunUntil(() => CombatWorld.Active<LaserBolt>().Count > 0, Frames(1f)));
             EngineHost.RunUntil(() => CombatWorld.Active<LaserBolt>().Count == 0, Frames(1f));
 
-            // the fire group held (the HUD's fire group button): no shot until it is let go
-            CombatController.combatcontroller.ActivateFireControl();
+            // the fire group held (a tap on the HUD's fire group button): no shot until a second tap lets it go
+            GameObject button = LevelScene.FiregroupButton.gameObject;
+            Assert.True(EventSystem.Click(button));
             Assert.False(EngineHost.RunUntil(() => CombatWorld.Active<LaserBolt>().Count > 0, Frames(2f)));
-            CombatController.combatcontroller.DeactivateFireControl();
+            Assert.True(EventSystem.Click(button));
             Assert.True(EngineHost.RunUntil(() => CombatWorld.Active<LaserBolt>().Count > 0, Frames(1f)));
             Assert.Empty(EngineHost.Exceptions);
         }

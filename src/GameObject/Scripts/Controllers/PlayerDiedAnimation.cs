@@ -51,6 +51,7 @@ public class PlayerDiedAnimation : MonoBehaviour
 	{
 		LootboxController.instance.RespawnCores--;
 		LootboxController.instance.RespawnCoresUsed++;
+		LootboxController.instance.Save();
 		Respawn();
 	}
 
