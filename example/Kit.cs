@@ -3,6 +3,7 @@
 // unset references to engine parts (panels, texts, buttons, sliders, images, renderers, audio...) with
 // plain child objects named after the field, then wakes it; the scene code wires the game's own objects.
 using System;
+using System.Collections;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -42,6 +43,33 @@ public static class Kit
         setup?.Invoke(component);
         if (path.Contains("/")) Resources.Register(path, go);
         return component;
+    }
+
+    /// <summary>The panel's exit clip: once its Animator's "Exit" trigger is set, the clip plays and its last event calls
+    /// method (by default AnimationDisable.DisableAfterAnimation, given to the panel, which switches it off).</summary>
+    public static void ExitClip(GameObject panel, string method = "DisableAfterAnimation")
+    {
+        if (method == "DisableAfterAnimation" && panel.GetComponent<AnimationDisable>() == null)
+            panel.AddComponent<AnimationDisable>();
+        ClipEnd(panel, method, "Exit");
+    }
+
+    /// <summary>A clip whose last event calls method: played once the Animator's trigger is set, or, with no trigger,
+    /// each time the object is shown (an intro).</summary>
+    public static ClipEndEvent ClipEnd(GameObject go, string method, string trigger = null)
+    {
+        ClipEndEvent clip = go.AddComponent<ClipEndEvent>();
+        clip.method = method;
+        clip.trigger = trigger;
+        return clip;
+    }
+
+    /// <summary>Each button under root plays the press sound, as the scene's buttons carry it (ButtonPressSound).</summary>
+    public static void ButtonSounds(GameObject root)
+    {
+        foreach (Button button in root.GetComponentsInChildren<Button>(true))
+            if (button.GetComponent<ButtonPressSound>() == null)
+                button.gameObject.AddComponent<ButtonPressSound>();
     }
 
     /// <summary>Fills each unset serialized reference of a script to an engine part with a child object holding it.</summary>
@@ -88,5 +116,37 @@ public class ButtonCall : MonoBehaviour
     {
         Button button = GetComponent<Button>();
         if (button != null) button.onClick.AddListener(() => SendMessage(method));
+    }
+}
+
+/// <summary>Stands for an animation event at the end of a clip: the named method of its object's scripts is called once
+/// the clip has played (clipLength, in real seconds: the menus animate paused). The clip plays each time the object is
+/// shown (an intro), or, with a trigger, once the object's Animator has that trigger set (the transition takes it).
+/// Like the Animator, it starts afresh each time its object is shown: a trigger set while it was off is dropped.</summary>
+public class ClipEndEvent : MonoBehaviour
+{
+    public string method;
+    public float clipLength = 0.5f;
+    public string trigger;
+
+    void OnEnable()
+    {
+        if (string.IsNullOrEmpty(trigger)) StartCoroutine(Play());
+        else GetComponent<Animator>().ResetTrigger(trigger);
+    }
+
+    void Update()
+    {
+        if (string.IsNullOrEmpty(trigger)) return;
+        Animator animator = GetComponent<Animator>();
+        if (!animator.GetBool(trigger)) return;
+        animator.ResetTrigger(trigger);
+        StartCoroutine(Play());
+    }
+
+    IEnumerator Play()
+    {
+        yield return new WaitForSecondsRealtime(clipLength);
+        SendMessage(method);
     }
 }

@@ -16,7 +16,6 @@
 // PanelButtonManager.ActivateButtons); once the items are in, its start button (LaunchButton) lets time run; the scouts
 // come a second later; destroying them all wins (the end popup: reward, PB score), losing the ship or the time loses
 // (retry or exit). Reward and exit return to the main menu.
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -203,24 +202,5 @@ public static partial class ChallengeScene
         Button button = go.AddComponent<Button>();
         button.onClick.AddListener(action);
         return button;
-    }
-}
-
-/// <summary>Stands for an animation event at the end of a panel's intro clip: each time the object is shown, the named
-/// method of its scripts is called once the clip has played (clipLength, in real seconds: the menus animate paused).</summary>
-public class ClipEndEvent : MonoBehaviour
-{
-    public string method;
-    public float clipLength = 0.5f;
-
-    void OnEnable()
-    {
-        StartCoroutine(Play());
-    }
-
-    IEnumerator Play()
-    {
-        yield return new WaitForSecondsRealtime(clipLength);
-        SendMessage(method);
     }
 }

@@ -48,13 +48,15 @@ public static partial class EndlessScene
     }
 
     /// <summary>The story level's scene as a mode's level: the level is the mode's (its LevelController tag has no story,
-    /// so the flag watchers switch themselves off when they start), the story's waiting scout is taken out, and the HUD
+    /// so the flag watchers switch themselves off when they start), the story's waiting scout and music are taken out, and the HUD
     /// shows its timer (the modes count time down on it).</summary>
     public static void StoryLevelAsMode(string levelTag)
     {
         LevelController.levelcontroller.levelTag = levelTag;
         if (LevelScene.Enemy != null)
             Object.DestroyImmediate(LevelScene.Enemy.transform.parent.gameObject);
+        if (LevelScene.Music != null)
+            Object.DestroyImmediate(LevelScene.Music);
         GuiController hud = LevelScene.Hud;
         if (hud.timerBaseGO.Length == 0)
         {
@@ -92,6 +94,7 @@ public static partial class EndlessScene
 
         GameObject canvas = new GameObject("EndlessCanvas", typeof(RectTransform), typeof(Canvas));
         Gui = Kit.Add<EndlessGUIController>("EndlessGUI", canvas.transform, SetupGui);
+        ExitClips(Gui);
     }
 
     static void SetupGui(EndlessGUIController g)

@@ -122,6 +122,7 @@ public static partial class LevelScene
         BuildCamera();
         BuildWorld();
         BuildStory();
+        BuildSound();
         SubsystemBar = BuildSubsystemBar();
 
         GameObject hubCanvas = new GameObject("MothershipCanvas", typeof(RectTransform), typeof(Canvas));

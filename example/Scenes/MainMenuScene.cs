@@ -70,8 +70,8 @@ public static partial class MainMenuScene
         {
             menu.mainMenuMusic.clip = GameData.Clip("menuMusic");
             menu.mainMenuMusic.loop = true;
-            // signed out until Google Play says otherwise
-            menu.loggedOutButton.SetActive(true);
+            // the menu plays it when it shows (MainMenuGui.Display), not as the scene wakes
+            menu.mainMenuMusic.playOnAwake = false;
             SignInButton = menu.loggedOutButton.AddComponent<Button>();
             SignInButton.onClick.AddListener(() => PlaystoreHandler.instance.ConnectButtonPress());
             SignOutButton = menu.loggedInButton.AddComponent<Button>();
@@ -97,6 +97,7 @@ public static partial class MainMenuScene
         Help = Kit.Add<GUIHelpScreen>("HelpScreen", root, SetupHelp);
         Help.gameObject.SetActive(false);
         Lootbox = Kit.Add<LootboxGUI>("LootboxGUI", root, SetupLootbox);
+        MothershipScene.LootboxClips(Lootbox);
         Lootbox.gameObject.SetActive(false);
 
         OptionsButton = StartupScene.Button(panelRoot, "OptionsButton", () =>
@@ -123,6 +124,7 @@ public static partial class MainMenuScene
             message.messageURLNormal = StartupScene.Rebase(message.messageURLNormal, server);
             message.messageURLhacker = StartupScene.Rebase(message.messageURLhacker, server);
         });
+        Kit.ButtonSounds(canvas);
     }
 
     enum GameModeKind { Campaign, Endless, Challenges }

@@ -110,10 +110,13 @@ public static partial class MothershipScene
         }
         GameObject store = BuildStore();
         GUI = BuildGUI(parent, store);
+        ExitClips(GUI, store);
         BuildPreviewScene();
 
         ButtonImages(parent.gameObject);
         ButtonImages(store);
+        Kit.ButtonSounds(parent.gameObject);
+        Kit.ButtonSounds(store);
         return GUI;
     }
 
@@ -485,10 +488,11 @@ public static partial class MothershipScene
         });
         gui.panelResearchItem = Research.gameObject;
 
-        gui.panelCannotAfford = Screen(t, "CannotAffordPanel", false);
+        // the purchase messages show over any screen (the customize screen's too), not only in the panel window
+        gui.panelCannotAfford = Screen(parent, "CannotAffordPanel", false);
         Button(gui.panelCannotAfford.transform, "CloseButton", gui.CloseCannotAffordPanel);
         Button(gui.panelCannotAfford.transform, "StoreButton", gui.OpenStore);
-        gui.panelPurchaseSuccessful = Screen(t, "PurchaseSuccessfulPanel", false);
+        gui.panelPurchaseSuccessful = Screen(parent, "PurchaseSuccessfulPanel", false);
         Button(gui.panelPurchaseSuccessful.transform, "CloseButton", gui.ClosePurchaseSuccessfulPanel);
 
         // the loadouts: each sub panel finds the others through its grandparent, the loadout panel

@@ -1,5 +1,7 @@
-// Stand-in for Stan's Assets Android Native Google Play sign-in: Connect() signs a local player in at once; no network.
+// Stand-in for Stan's Assets Android Native Google Play sign-in: Connect() signs a local player in, answering on the next
+// frame as the service does; no network.
 using System;
+using System.Collections;
 using SA.Common.Pattern;
 using UnityEngine;
 
@@ -70,11 +72,18 @@ public class GooglePlayConnection : Singleton<GooglePlayConnection>
         State = GPConnectionState.STATE_DISCONNECTED;
     }
 
-    /// <summary>Signs the local player in at once (or fails with HostConnectResult).</summary>
+    /// <summary>Starts signing the local player in; the answer comes on the next frame (signed in, or failed with HostConnectResult).</summary>
     public void Connect()
     {
         if (State == GPConnectionState.STATE_CONNECTED || State == GPConnectionState.STATE_CONNECTING) return;
         SetState(GPConnectionState.STATE_CONNECTING);
+        StartCoroutine(Answer());
+    }
+
+    IEnumerator Answer()
+    {
+        yield return null;
+        if (State != GPConnectionState.STATE_CONNECTING) yield break;
         GooglePlayConnectionResult result = new GooglePlayConnectionResult(HostConnectResult);
         if (result.IsSuccess)
         {

@@ -1,4 +1,5 @@
-// Stand-in for Stan's Assets Google Play saved games: a local snapshot store, kept as files under Application.persistentDataPath/SavedGames.
+// Stand-in for Stan's Assets Google Play saved games: a local snapshot store, kept as files under Application.persistentDataPath/SavedGames;
+// like the service, it refuses to save or load while no player is signed in.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -70,6 +71,8 @@ public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager
         ActionGameSaveRemoved = null;
     }
 
+    const string SignInRequired = "Sign in required";
+
     /// <summary>Where the snapshots are kept: one .bin (bytes) and one .meta (title, description, times) file each.</summary>
     public static string Folder { get { return Path.Combine(Application.persistentDataPath, "SavedGames"); } }
 
@@ -79,11 +82,12 @@ public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager
         return Path.Combine(Folder, name);
     }
 
-    /// <summary>Writes a snapshot and raises ActionGameSaveResult at once (the cover image is not kept).</summary>
+    /// <summary>Writes a snapshot and raises ActionGameSaveResult at once (the cover image is not kept); failed while signed out.</summary>
     public void CreateNewSnapshot(string name, string description, Texture2D coverImage, byte[] data, long playedTime)
     {
         GP_SpanshotLoadResult result;
-        if (string.IsNullOrEmpty(name) || data == null) result = new GP_SpanshotLoadResult("Snapshot name or data missing");
+        if (GooglePlayConnection.State != GPConnectionState.STATE_CONNECTED) result = new GP_SpanshotLoadResult(SignInRequired);
+        else if (string.IsNullOrEmpty(name) || data == null) result = new GP_SpanshotLoadResult("Snapshot name or data missing");
         else
         {
             GP_Snapshot s = new GP_Snapshot { bytes = data };
@@ -98,11 +102,12 @@ public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager
         ActionGameSaveResult?.Invoke(result);
     }
 
-    /// <summary>Reads a stored snapshot and raises ActionGameSaveLoaded at once (failed when there is none).</summary>
+    /// <summary>Reads a stored snapshot and raises ActionGameSaveLoaded at once (failed when there is none or while signed out).</summary>
     public void LoadSpanshotByName(string name)
     {
-        GP_Snapshot s = Read(name);
-        GP_SpanshotLoadResult result = s != null ? new GP_SpanshotLoadResult(s) : new GP_SpanshotLoadResult("Snapshot not found: " + name);
+        bool signedIn = GooglePlayConnection.State == GPConnectionState.STATE_CONNECTED;
+        GP_Snapshot s = signedIn ? Read(name) : null;
+        GP_SpanshotLoadResult result = s != null ? new GP_SpanshotLoadResult(s) : new GP_SpanshotLoadResult(signedIn ? "Snapshot not found: " + name : SignInRequired);
         Debug.Log("[GooglePlay] load snapshot '" + name + "': " + (result.IsSucceeded ? "ok" : result.Message));
         ActionGameSaveLoaded?.Invoke(result);
     }

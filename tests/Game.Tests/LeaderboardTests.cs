@@ -58,6 +58,8 @@ namespace Game.Tests
             Kit.Add<ChallengeController>("ChallengeController");
             Kit.Add<CosmeticController>("CosmeticController");
             Kit.Add<LootboxController>("LootboxController");
+            // signed in before the leaderboard starts (Google Play answers a frame later)
+            GooglePlayConnection.Instance.Connect();
             EngineHost.Step();
             beforeLeaderboard?.Invoke();
             lb = Kit.Add<LeaderboardController>("LeaderboardController", null, c =>
@@ -237,6 +239,7 @@ namespace Game.Tests
             // The player signs in later (the menu's connect button); the handshake goes at its next look, 5 s after the first.
             GooglePlayConnection.HostConnectResult = GP_ConnectionResultCode.RESULT_SUCCESS;
             GooglePlayConnection.Instance.Connect();
+            EngineHost.Step();
             Assert.Equal(GooglePlayManager.LocalPlayerId, lb.userID);
             EngineHost.Run(Frames(3.1f));
             Assert.True(HostWaits.Until(() => lb.handshakeStatus));

@@ -28,19 +28,23 @@ namespace Game.Tests
             EngineHost.Run(Frames(1f));
             Assert.False(Music.isCombatPlaying());
 
-            // the story lets the waves in: once a wave's ships are out, the combat music plays
+            // the story lets the scouts in: the level's fight holds the combat music until they are defeated
             LevelWorld.Flag("enemiesArrived").set = true;
-            Assert.True(EngineHost.RunUntil(() => Music.isCombatPlaying(), Frames(10f)));
+            EngineHost.Step();
+            Assert.True(Music.isCombatPlaying());
+            Assert.True(Music.IsMusicLocked());
             Assert.True(Music.actionSource.isPlaying);
             Assert.Equal("combat1", Music.actionSource.clip.name);
+            Assert.True(EngineHost.RunUntil(() => LevelScene.Spawner.InCombat(), Frames(10f)));
 
-            // every ship of the waves destroyed: back to the ambient music
+            // every ship destroyed, the waiting scout too: the fight is over, and the level complete plays its victory theme
             LevelScene.Spawner.blockSpawn = true;
             foreach (BaseEnemy enemy in Object.FindObjectsOfType<BaseEnemy>())
-                if (enemy.threatWave != null) enemy.DoDamage(null, enemy.health * 10f, BaseProjectile.DamageType.Heavy);
-            EngineHost.Run(3);
-            Assert.False(Music.isCombatPlaying());
-            Assert.True(Music.isPlayingType("ambient"));
+                enemy.DoDamage(null, enemy.health * 10f, BaseProjectile.DamageType.Heavy);
+            Assert.True(EngineHost.RunUntil(() => Music.isPlayingType("special"), Frames(2f)));
+            Assert.True(LevelWorld.Flag("levelComplete").set);
+            Assert.False(Music.IsMusicLocked());
+            Assert.Equal("victoryTheme", Music.ambientSource.clip.name);
             Assert.False(Music.actionSource.isPlaying);
             Assert.Empty(EngineHost.Exceptions);
         }

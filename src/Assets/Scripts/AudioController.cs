@@ -43,8 +43,11 @@ public class AudioController : MonoBehaviour
 	}
 
 	// Plays the music of that type ("combat" on the action source, anything else on the ambient one),
-	// or the given clip; the music playing before stops, or pauses when pause is set. While the music is
-	// locked nothing switches it (the threat spawner's combat/ambient switching included).
+	// or the given clip (a clip from the story plays once: its script decides what follows); the music
+	// playing before stops, or pauses when pause is set. Asked again for the music already on (scripts
+	// ask each frame), it leaves it as it is, playing or played out. While the music is locked nothing
+	// switches it (the threat spawner's combat/ambient switching included); with the music switched off
+	// in the options nothing plays.
 	public void SetMusic(string type, bool pause = false, AudioClip clip = null)
 	{
 		if (locked)
@@ -52,7 +55,12 @@ public class AudioController : MonoBehaviour
 			return;
 		}
 		AudioSource source = type == "combat" ? actionSource : ambientSource;
-		if (currentSource != null && (currentSource != source || clip != null))
+		bool musicOn = ShipController.control.musicEnabled;
+		if (musicOn && type == currentType && source == currentSource && (clip == null || clip == source.clip))
+		{
+			return;
+		}
+		if (currentSource != null)
 		{
 			if (pause)
 			{
@@ -63,6 +71,7 @@ public class AudioController : MonoBehaviour
 				currentSource.Stop();
 			}
 		}
+		bool fromStory = clip != null;
 		if (clip == null)
 		{
 			AudioClip[] clips = type == "combat" ? combatClips : ambientClips;
@@ -70,12 +79,14 @@ public class AudioController : MonoBehaviour
 		}
 		currentType = type;
 		currentSource = source;
-		if (source.clip != clip || !source.isPlaying)
+		if (!musicOn)
 		{
-			source.clip = clip;
-			source.volume = type == "combat" ? combatVolume : source.volume;
-			source.Play();
+			return;
 		}
+		source.clip = clip;
+		source.loop = !fromStory;
+		source.volume = type == "combat" ? combatVolume : source.volume;
+		source.Play();
 	}
 
 	public void PlayGuiItem(string tag)
@@ -130,7 +141,10 @@ public class AudioController : MonoBehaviour
 		{
 			bossSource.clip = bossClips[Random.Range(0, bossClips.Length)];
 		}
-		bossSource.Play();
+		if (ShipController.control.musicEnabled)
+		{
+			bossSource.Play();
+		}
 		currentSource = bossSource;
 		currentType = "boss";
 	}

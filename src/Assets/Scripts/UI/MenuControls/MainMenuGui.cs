@@ -2,7 +2,8 @@ using UnityEngine;
 using TMPro;
 
 // The main menu screen: shown when the menu scene starts and again when the hangar closes; it keeps the
-// lootbox badge, the menu music and the Google Play cloud save / sign-in panels.
+// lootbox badge, the menu music (unless switched off in the options) and the Google Play cloud save / sign-in
+// panels, showing the sign-in state as it is.
 public class MainMenuGui : MonoBehaviour
 {
 	public static MainMenuGui instance;
@@ -36,7 +37,15 @@ public class MainMenuGui : MonoBehaviour
 		ShipController.control.isMainMenu = true;
 		menuPanel.SetActive(true);
 		UpdateLootbox();
-		if (mainMenuMusic != null && !mainMenuMusic.isPlaying)
+		if (PlaystoreHandler.instance.LoggedIn())
+		{
+			PlayerLoggedIn();
+		}
+		else
+		{
+			PlayerLoggedOut();
+		}
+		if (mainMenuMusic != null && !mainMenuMusic.isPlaying && ShipController.control.musicEnabled)
 		{
 			mainMenuMusic.Play();
 		}

@@ -322,6 +322,7 @@ public class BuildingController : MonoBehaviour
                 buildings[i].SetNewDuration();
                 buildings[i].SetNewRUAmount();
                 buildings[i].SetNewNanocoreAmount();
+                ShipController.control.Save();
                 Save();
                 break;
             }
