@@ -53,6 +53,10 @@ namespace Game.Tests
             Assert.Equal(0f, Time.timeScale);
 
             StartWave();
+            // the wave screen leaves with its exit clip: its start button no longer restarts the wave's clock
+            EngineHost.Run(Frames(0.6f));
+            Assert.False(Gui.waveScreen.activeSelf);
+            Assert.False(EventSystem.Click(EndlessScene.StartWaveButton.gameObject));
             List<BaseEnemy> enemies = WaveEnemies();
             Assert.NotEmpty(enemies);
             Assert.All(enemies, e => Assert.False(e.IsDead()));
@@ -159,6 +163,9 @@ namespace Game.Tests
             Assert.Equal(earned * (1f - Run.retryFee), Run.totalRewardRU, 1);
             Assert.Equal(1, Run.currentRetries);
             Assert.False(CombatController.combatcontroller.IsPlayerDead());
+            // the death screen is gone with its cash-out
+            EngineHost.Run(Frames(0.6f));
+            Assert.False(EventSystem.Click(EndlessScene.DeathCashOutButton.gameObject));
             // the wave comes again, whole
             Assert.True(EngineHost.RunUntil(() => Run.currentWave != null && Run.currentWave.items.Count > 0 && WaveEnemies().Count > 0 && WaveEnemies().TrueForAll(e => !e.IsDead()), Frames(5f)));
             Assert.Equal(1, Run.completedWaves);

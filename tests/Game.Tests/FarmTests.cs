@@ -88,6 +88,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFarmsPayoutCollectedAtTheMothershipSurvivesARestart()
+        {
+            LevelWorld.Mothership(() => StartedAgo(BuildingController.instance, "LevelOneFarm", TimeSpan.FromDays(2)));
+            Building farm = MothershipScene.Farms[0];
+            Assert.True(EngineHost.RunUntil(() => farm.collectButton.activeInHierarchy, 30));
+            long ru = ShipController.control.Resources;
+            Assert.True(UnityEngine.EventSystems.EventSystem.Click(farm.collectButton));
+            Assert.Equal(ru + 500000, ShipController.control.Resources);
+
+            ProgressionWorld.Restart(dataFolder);
+            LevelWorld.Startup();
+            Assert.Equal(ru + 500000, ShipController.control.Resources);
+            Assert.Equal("IN PROGRESS", BuildingController.instance.GetStatusByTag("LevelOneFarm"));
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
         public void TheBuildingInTheLevelOffersCollectionWhenReadyAndPaysOnItsButton()
         {
             BuildingController farms = Farms();

@@ -17,6 +17,16 @@ namespace Game.Tests
             EngineHost.Run(2);
         }
 
+        /// <summary>A later run of the game (the quality chosen before): the start-up scene, then the main menu.</summary>
+        public static void MainMenu()
+        {
+            PlayerPrefs.SetInt("QualitySet", 1);
+            Scenes.Register();
+            SceneManager.LoadScene(0);
+            EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu3", 30);
+            EngineHost.Run(2);
+        }
+
         /// <summary>Start-up, then ShipController.NewGame(level one) with the given story flags already set
         /// (a returning player's); addToLevel adds objects to the level's scene as it loads.</summary>
         public static void EnterLevel(Action addToLevel = null, params string[] flagsSet)

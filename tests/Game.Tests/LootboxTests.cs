@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -137,6 +138,33 @@ namespace Game.Tests
             Assert.False(gui.openBoxPanel.activeSelf);
             Assert.False(gui.popupOpenBG.activeSelf);
             Assert.Equal(1, loot.LootboxesOpened());
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void TheMenusLootboxScreenShowsWhatTheOpenedBoxGave()
+        {
+            LevelWorld.MainMenu();
+            LootboxController.instance.AddLootbox();
+            LootboxGUI gui = MainMenuScene.Lootbox;
+            GameObject opened = gui.openedBoxPanel;
+            Assert.True(EventSystem.Click(MainMenuScene.LootboxButton.gameObject));
+            Assert.True(EventSystem.Click(gui.openBoxButton));
+            Assert.True(EventSystem.Click(gui.openBoxPanel.GetComponent<LootboxGUIPopupOpenBox>().hiddenButton));
+
+            // the opening clip ends: the opened box shows its bonus
+            EngineHost.Run(Frames(0.6f));
+            Assert.False(gui.openBoxPanel.activeSelf);
+            Assert.True(opened.activeSelf);
+            Assert.Equal(ShipController.control.LootboxBonusDescriptiveNameByBonusType(LootboxController.instance.OpenedBonusType()),
+                opened.GetComponent<LootboxGUIPopupOpenedBox>().bonusTypeText.text);
+
+            // closed, the counts and the menu's badge follow
+            Assert.True(EventSystem.Click(opened.transform.Find("CloseButton").gameObject));
+            EngineHost.Run(Frames(0.6f));
+            Assert.False(opened.activeSelf);
+            Assert.Equal("1", gui.openedText.text);
+            Assert.Equal("0", MainMenuScene.Menu.lootboxCount.text);
             Assert.Empty(EngineHost.Exceptions);
         }
 

@@ -1,6 +1,7 @@
 using System;
 using Starlost.Server;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -74,6 +75,40 @@ namespace Game.Tests
             // It scrolls as a ticker.
             EngineHost.Run(Frames(1f));
             Assert.InRange(message.messageContainer.horizontalNormalizedPosition, 0.05f, 0.2f);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void TheMenuShowsTheSignInAndSignsOutOnlyWhenAsked()
+        {
+            // first run: Google Play signs the player in while the quality screen waits
+            StartupScene.LeaderboardBaseUrl = server.BaseUrl;
+            MainMenuScene.NewsBaseUrl = server.BaseUrl;
+            Scenes.Register();
+            SceneManager.LoadScene(0);
+            EngineHost.Run(Frames(0.5f));
+            Assert.True(PlaystoreHandler.instance.LoggedIn());
+            EventSystem.Click(StartupScene.HighQualityButton.gameObject);
+            EventSystem.Click(StartupScene.StartButton.gameObject);
+            EngineHost.Run(2);
+            MainMenuGui menu = MainMenuScene.Menu;
+            Assert.True(menu.loggedInButton.activeSelf);
+            Assert.False(menu.loggedOutButton.activeSelf);
+
+            Assert.True(EventSystem.Click(MainMenuScene.SignOutButton.gameObject));
+            Assert.True(menu.loggedOutButton.activeSelf);
+            // signed out, Google Play keeps no cloud save
+            Assert.True(EventSystem.Click(MainMenuScene.CloudSaveButton.gameObject));
+            EngineHost.Run(2);
+            Assert.True(menu.cloudFailurePanel.activeSelf);
+            Assert.Empty(GooglePlaySavedGamesManager.StoredSnapshotNames());
+
+            // signing in blocks the cloud buttons until Google Play answers
+            Assert.True(EventSystem.Click(MainMenuScene.SignInButton.gameObject));
+            Assert.True(menu.cloudFunctionBlocker.activeSelf);
+            EngineHost.Step();
+            Assert.False(menu.cloudFunctionBlocker.activeSelf);
+            Assert.True(menu.loggedInButton.activeSelf);
             Assert.Empty(EngineHost.Exceptions);
         }
 

@@ -192,6 +192,55 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AClosedLoadoutShowsTheChangedFitAndBuysWhatIsMissing()
+        {
+            LevelWorld.Mothership();
+            GameObject panel = MothershipScene.GUI.panelLoadout;
+            LoadoutSubPanel loadout = panel.GetComponentsInChildren<LoadoutSubPanel>(true)[0];
+            Tap(MothershipScene.LoadoutButton);
+            Tap(loadout.saveButton.GetComponentInChildren<Button>());
+            EngineHost.Run(Frames(1.2f));
+            Assert.Equal(loadout.statusActiveString, loadout.statusText.text);
+            // closed, it leaves with its exit clip
+            Tap(panel.transform.Find("CancelButton").gameObject);
+            EngineHost.Run(Frames(0.6f));
+            Assert.False(panel.activeSelf);
+
+            // the fit changes: the first hardpoint's weapon is sold
+            HardpointData point = Ship.GetHardpointData(GameData.HardpointTags[0]);
+            Tap(MothershipScene.HardpointPoint(point.location));
+            Tap(MothershipScene.HardpointInfo.reclaimButton);
+            Tap(MothershipScene.SellButton);
+            long ru = Ship.Resources;
+
+            Tap(MothershipScene.LoadoutButton);
+            EngineHost.Run(Frames(0.6f));
+            Assert.True(panel.activeSelf);
+            Assert.Equal(loadout.statusIncompleteString, loadout.statusText.text);
+            Tap(loadout.BuyWeapon.GetComponentInChildren<Button>());
+            Assert.Equal(WeaponType.Laser1, point.currentWeaponType);
+            Assert.True(Ship.Resources < ru);
+            EngineHost.Run(Frames(0.6f));
+            Assert.False(panel.activeSelf);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void TheCustomizeScreenSaysWhenTheRUAreShort()
+        {
+            LevelWorld.Mothership();
+            Tap(MothershipScene.CustomizeButton);
+            Tap(MothershipScene.Cosmetics.cosmeticButtonSkins);
+            EngineHost.Run(Frames(0.5f));
+            CosmeticGUIItem crimson = System.Array.Find(MothershipScene.Cosmetics.cosmeticList.GetComponentsInChildren<CosmeticGUIItem>(), i => i.itemTag == "skin_crimson");
+            Tap(crimson);
+            Tap(MothershipScene.CosmeticPreview.buyUsingRUButton);
+            Assert.True(MothershipScene.GUI.panelCannotAfford.activeInHierarchy);
+            Assert.Equal(0, CosmeticController.instance.quantityByTag("skin_crimson"));
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
         public void LockedSectorCannotBeWarpedTo()
         {
             LevelWorld.Mothership();

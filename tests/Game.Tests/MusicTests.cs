@@ -153,5 +153,81 @@ namespace Game.Tests
             Assert.False(notAButton.activeSelf);
             Assert.Empty(EngineHost.Exceptions);
         }
+
+        static void Tap(Component c) { Assert.True(EventSystem.Click(c.gameObject)); EngineHost.Step(); }
+
+        [Fact]
+        public void MusicSwitchedOffStaysOffInTheMenuAndAfterARestart()
+        {
+            LevelWorld.MainMenu();
+            Assert.True(MainMenuScene.Menu.mainMenuMusic.isPlaying);
+            Tap(MainMenuScene.OptionsButton);
+            Tap(MainMenuScene.Options.musicToggle);
+            Assert.False(MainMenuScene.Menu.mainMenuMusic.isPlaying);
+
+            // the hangar closed shows the menu again, silent
+            Tap(MainMenuScene.HangarButton);
+            Tap(MothershipScene.CloseButton);
+            Assert.True(MainMenuScene.Menu.menuPanel.activeSelf);
+            Assert.False(MainMenuScene.Menu.mainMenuMusic.isPlaying);
+
+            ProgressionWorld.Restart(dataFolder);
+            LevelWorld.MainMenu();
+            Assert.False(MainMenuScene.Menu.mainMenuMusic.isPlaying);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void WithTheMusicOffTheLevelsMusicIsSilent()
+        {
+            Fly(null);
+            ShipController.control.musicEnabled = false;
+            LevelWorld.Flag("enemiesArrived").set = true;
+            EngineHost.Step();
+            Assert.True(Music.isCombatPlaying());
+            Assert.False(Music.actionSource.isPlaying);
+            Assert.False(Music.ambientSource.isPlaying);
+        }
+
+        [Fact]
+        public void TheIntroStingPlaysOnceThenTheAmbientMusic()
+        {
+            LevelWorld.EnterLevel();
+            List<string> played = new List<string>();
+            AudioSource.HostPlayed += (source, clip) => { if (source == Music.ambientSource) played.Add(clip.name); };
+
+            // the intro's last frame sets its flag
+            LevelWorld.Flag("introTold").set = true;
+            EngineHost.Step();
+            Assert.True(Music.isPlayingType("special"));
+            Assert.True(EngineHost.RunUntil(() => Music.isPlayingType("ambient"), Frames(2f)));
+            Assert.Equal("introSting", played[0]);
+            Assert.Equal(2, played.Count);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void MenuAndHubButtonsPlayThePressSound()
+        {
+            LevelWorld.MainMenu();
+            List<string> played = new List<string>();
+            AudioSource.HostPlayed += (source, clip) => { if (source == Music.guiSource) played.Add(clip.name); };
+            Tap(MainMenuScene.HangarButton);
+            Tap(MothershipScene.MapButton);
+            Assert.Equal(new[] { "ButtonPress", "ButtonPress" }, played);
+        }
+
+        [Fact]
+        public void TheShipSoundsAsItTurnsAndThrusts()
+        {
+            Fly(null);
+            List<string> played = new List<string>();
+            AudioSource.HostPlayed += (source, clip) => played.Add(clip.name);
+            Vector3 target = LevelScene.Ship.transform.position + new Vector3(8f, 0f, 8f);
+            Input.SetTouches(new Touch { fingerId = 0, position = LevelWorld.ScreenPoint(target), phase = TouchPhase.Began });
+            EngineHost.Run(Frames(2f));
+            Assert.Contains("turn", played);
+            Assert.Contains("engine", played);
+        }
     }
 }
