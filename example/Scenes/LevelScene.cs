@@ -123,6 +123,7 @@ public static partial class LevelScene
         BuildDebugTools();
         BuildWorld();
         BuildStory();
+        BuildSound();
         SubsystemBar = BuildSubsystemBar();
 
         GameObject hubCanvas = new GameObject("MothershipCanvas", typeof(RectTransform), typeof(Canvas));

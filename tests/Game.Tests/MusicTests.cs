@@ -28,19 +28,23 @@ namespace Game.Tests
             EngineHost.Run(Frames(1f));
             Assert.False(Music.isCombatPlaying());
 
-            // the story lets the waves in: once a wave's ships are out, the combat music plays
+            // the story lets the scouts in: the level's fight holds the combat music until they are defeated
             LevelWorld.Flag("enemiesArrived").set = true;
-            Assert.True(EngineHost.RunUntil(() => Music.isCombatPlaying(), Frames(10f)));
+            EngineHost.Step();
+            Assert.True(Music.isCombatPlaying());
+            Assert.True(Music.IsMusicLocked());
             Assert.True(Music.actionSource.isPlaying);
             Assert.Equal("combat1", Music.actionSource.clip.name);
+            Assert.True(EngineHost.RunUntil(() => LevelScene.Spawner.InCombat(), Frames(10f)));
 
-            // every ship of the waves destroyed: back to the ambient music
+            // every ship destroyed, the waiting scout too: the fight is over, and the level complete plays its victory theme
             LevelScene.Spawner.blockSpawn = true;
             foreach (BaseEnemy enemy in Object.FindObjectsOfType<BaseEnemy>())
-                if (enemy.threatWave != null) enemy.DoDamage(null, enemy.health * 10f, BaseProjectile.DamageType.Heavy);
-            EngineHost.Run(3);
-            Assert.False(Music.isCombatPlaying());
-            Assert.True(Music.isPlayingType("ambient"));
+                enemy.DoDamage(null, enemy.health * 10f, BaseProjectile.DamageType.Heavy);
+            Assert.True(EngineHost.RunUntil(() => Music.isPlayingType("special"), Frames(2f)));
+            Assert.True(LevelWorld.Flag("levelComplete").set);
+            Assert.False(Music.IsMusicLocked());
+            Assert.Equal("victoryTheme", Music.ambientSource.clip.name);
             Assert.False(Music.actionSource.isPlaying);
             Assert.Empty(EngineHost.Exceptions);
         }
@@ -148,6 +152,82 @@ namespace Game.Tests
             // a press sound on something that is no button switches its object off
             Assert.False(notAButton.activeSelf);
             Assert.Empty(EngineHost.Exceptions);
+        }
+
+        static void Tap(Component c) { Assert.True(EventSystem.Click(c.gameObject)); EngineHost.Step(); }
+
+        [Fact]
+        public void MusicSwitchedOffStaysOffInTheMenuAndAfterARestart()
+        {
+            LevelWorld.MainMenu();
+            Assert.True(MainMenuScene.Menu.mainMenuMusic.isPlaying);
+            Tap(MainMenuScene.OptionsButton);
+            Tap(MainMenuScene.Options.musicToggle);
+            Assert.False(MainMenuScene.Menu.mainMenuMusic.isPlaying);
+
+            // the hangar closed shows the menu again, silent
+            Tap(MainMenuScene.HangarButton);
+            Tap(MothershipScene.CloseButton);
+            Assert.True(MainMenuScene.Menu.menuPanel.activeSelf);
+            Assert.False(MainMenuScene.Menu.mainMenuMusic.isPlaying);
+
+            ProgressionWorld.Restart(dataFolder);
+            LevelWorld.MainMenu();
+            Assert.False(MainMenuScene.Menu.mainMenuMusic.isPlaying);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void WithTheMusicOffTheLevelsMusicIsSilent()
+        {
+            Fly(null);
+            ShipController.control.musicEnabled = false;
+            LevelWorld.Flag("enemiesArrived").set = true;
+            EngineHost.Step();
+            Assert.True(Music.isCombatPlaying());
+            Assert.False(Music.actionSource.isPlaying);
+            Assert.False(Music.ambientSource.isPlaying);
+        }
+
+        [Fact]
+        public void TheIntroStingPlaysOnceThenTheAmbientMusic()
+        {
+            LevelWorld.EnterLevel();
+            List<string> played = new List<string>();
+            AudioSource.HostPlayed += (source, clip) => { if (source == Music.ambientSource) played.Add(clip.name); };
+
+            // the intro's last frame sets its flag
+            LevelWorld.Flag("introTold").set = true;
+            EngineHost.Step();
+            Assert.True(Music.isPlayingType("special"));
+            Assert.True(EngineHost.RunUntil(() => Music.isPlayingType("ambient"), Frames(2f)));
+            Assert.Equal("introSting", played[0]);
+            Assert.Equal(2, played.Count);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void MenuAndHubButtonsPlayThePressSound()
+        {
+            LevelWorld.MainMenu();
+            List<string> played = new List<string>();
+            AudioSource.HostPlayed += (source, clip) => { if (source == Music.guiSource) played.Add(clip.name); };
+            Tap(MainMenuScene.HangarButton);
+            Tap(MothershipScene.MapButton);
+            Assert.Equal(new[] { "ButtonPress", "ButtonPress" }, played);
+        }
+
+        [Fact]
+        public void TheShipSoundsAsItTurnsAndThrusts()
+        {
+            Fly(null);
+            List<string> played = new List<string>();
+            AudioSource.HostPlayed += (source, clip) => played.Add(clip.name);
+            Vector3 target = LevelScene.Ship.transform.position + new Vector3(8f, 0f, 8f);
+            Input.SetTouches(new Touch { fingerId = 0, position = LevelWorld.ScreenPoint(target), phase = TouchPhase.Began });
+            EngineHost.Run(Frames(2f));
+            Assert.Contains("turn", played);
+            Assert.Contains("engine", played);
         }
     }
 }
