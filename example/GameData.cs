@@ -77,6 +77,7 @@ public static partial class GameData
         ship.loadoutData = new LoadoutPack[12];
         for (int i = 0; i < ship.loadoutData.Length; i++)
             ship.loadoutData[i] = EmptyLoadout(ship.hardPoints, ship.subSystemData, ship.systemUpgrades);
+        FillArsenalLoadouts(ship);
     }
 
     public static HardpointData[] HardPoints()
@@ -93,31 +94,33 @@ public static partial class GameData
                 unlockedprice = 10000 * i,
                 unlockpricetext = (10000 * i).ToString("N0") + " RU",
                 currentWeaponType = WeaponType.Nothing,
-                DronePoint = HardpointTags[i] == DroneHardpointTag,
+                DronePoint = HardpointTags[i] == DroneHardpointTag || HardpointTags[i] == SecondDroneHardpointTag,
                 firegroup = false
             };
         }
         points[0].currentWeaponType = WeaponType.Laser1;
         points[1].currentWeaponType = WeaponType.MiningLaser1;
         points[2].currentWeaponType = WeaponType.TractorBeam1;
-        // the drone point is open from the start
+        // the drone points are open from the start
         points[points.Length - 1].unlocked = true;
         points[points.Length - 1].friendlyName = "Drone bay";
+        points[points.Length - 2].unlocked = true;
+        points[points.Length - 2].friendlyName = "Drone bay 2";
         return points;
     }
 
     public static WeaponUpgradeHolder[] WeaponUpgrades()
     {
-        return new[]
+        return WithArsenal(new[]
         {
             Weapon(WeaponType.Laser1, "Pulse Laser", 1, WeaponType.Laser2, 5000, 2500, false, 0.5f, 0.3f, 0.2f),
-            Weapon(WeaponType.Laser2, "Pulse Laser Mk II", 2, WeaponType.Nothing, 20000, 10000, false, 0.6f, 0.45f, 0.25f),
+            Nanocores(Weapon(WeaponType.Laser2, "Pulse Laser Mk II", 2, WeaponType.Nothing, 20000, 10000, false, 0.6f, 0.45f, 0.25f), 1),
             Weapon(WeaponType.Missile1, "Missile Launcher", 1, WeaponType.Missile2, 12000, 6000, false, 0.2f, 0.6f, 0.3f),
             Weapon(WeaponType.MiningLaser1, "Mining Laser", 1, WeaponType.MiningLaser2, 3000, 1500, false, 1f, 0.2f, 0.2f),
             Weapon(WeaponType.TractorBeam1, "Tractor Beam", 1, WeaponType.TractorBeam2, 4000, 2000, false, 1f, 0f, 0.1f),
-            Weapon(WeaponType.MiningDrone1, "Mining Drone", 1, WeaponType.MiningDrone2, 15000, 7500, true, 0.5f, 0.2f, 0.3f),
-            Weapon(WeaponType.CollectorDrone1, "Collector Drone", 1, WeaponType.CollectorDrone2, 15000, 7500, true, 0.5f, 0f, 0.3f),
-        };
+            Weapon(WeaponType.MiningDrone1, "Mining Drone", 1, WeaponType.Nothing, 15000, 7500, true, 0.5f, 0.2f, 0.3f),
+            Weapon(WeaponType.CollectorDrone1, "Collector Drone", 1, WeaponType.Nothing, 15000, 7500, true, 0.5f, 0f, 0.3f),
+        });
     }
 
     static WeaponUpgradeHolder Weapon(WeaponType type, string name, int level, WeaponType upgradesTo, int cost, int sell, bool drone,
@@ -147,7 +150,7 @@ public static partial class GameData
 
     public static UpgradeHolder[] SystemUpgrades()
     {
-        return new[]
+        return WithSubsystemResearch(new[]
         {
             Upgrade(SystemUpgradeType.Hull, 1, 5000, false, "Experimental alloy: more hull."),
             Upgrade(SystemUpgradeType.Hull, 2, 20000, false, "Experimental alloy II.", new UpgradeItem { upgradeItem = SystemUpgradeType.Hull, level = 1 }),
@@ -159,7 +162,7 @@ public static partial class GameData
             Upgrade(SystemUpgradeType.Repair, 1, 10000, true, "Repair subsystem."),
             Upgrade(SystemUpgradeType.DeathPulse, 1, 10000, true, "Death pulse subsystem."),
             Upgrade(SystemUpgradeType.Cloak, 1, 10000, true, "Cloak subsystem."),
-        };
+        });
     }
 
     static UpgradeHolder Upgrade(SystemUpgradeType type, int level, int cost, bool subsystem, string description, params UpgradeItem[] prerequisites)
@@ -181,7 +184,7 @@ public static partial class GameData
 
     public static SubSystemUpgradeHolder[] SubSystemUpgrades()
     {
-        return new[]
+        return WithSubsystemRows(new[]
         {
             SubSystemUpgrade(SubSystemType.Repair, 1, 10000, "Repair"),
             SubSystemUpgrade(SubSystemType.Repair, 2, 30000, "Repair"),
@@ -189,7 +192,7 @@ public static partial class GameData
             SubSystemUpgrade(SubSystemType.DeathPulse, 2, 30000, "Death Pulse"),
             SubSystemUpgrade(SubSystemType.Cloak, 1, 10000, "Cloak"),
             SubSystemUpgrade(SubSystemType.Cloak, 2, 30000, "Cloak"),
-        };
+        });
     }
 
     static SubSystemUpgradeHolder SubSystemUpgrade(SubSystemType type, int level, int cost, string name)

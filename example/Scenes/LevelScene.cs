@@ -119,6 +119,7 @@ public static partial class LevelScene
         BuildDialogue();
         Ship = BuildShip();
         BuildSubsystems(combat);
+        ArmSubsystems(combat);
         BuildCamera();
         BuildWorld();
         BuildStory();
@@ -466,7 +467,8 @@ public static partial class LevelScene
             trigger.isTrigger = true;
             b.pullDistance = 15f;
             b.pullForce = 10f;
-            b.pullforceCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
+            // a share of the upgrade table's pull force (tens of thousands): a pull the enemies can be drawn in by
+            b.pullforceCurve = AnimationCurve.Linear(0f, 0.0002f, 1f, 0f);
             b.damageCurve = AnimationCurve.Linear(0f, 1f, 1f, 0f);
             b.damageDistance = 5f;
             b.maxDamagePerSecond = 100f;

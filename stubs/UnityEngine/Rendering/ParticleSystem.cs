@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.ParticleSystem: holds its settings (the modules are views onto the system, as in
 // Unity) and a plain play state. Particles are simulated lazily when asked about (no frame hook): each lives
 // for startLifetime and moves at its start velocity; emission over time follows rateOverTime while emitting;
-// shapes, forces, collisions and triggers are not simulated (no OnParticleCollision / OnParticleTrigger).
+// shapes and forces are not simulated; collisions and triggers: ParticleSystemCollision.cs.
 using System;
 using System.Collections.Generic;
 
@@ -15,7 +15,7 @@ namespace UnityEngine
     public enum ParticleSystemShapeType { Sphere = 0, Hemisphere = 2, Cone = 4, Box = 5, Mesh = 6, ConeVolume = 8, Circle = 10, SingleSidedEdge = 12, MeshRenderer = 13, SkinnedMeshRenderer = 14, Donut = 17, Rectangle = 18, Sprite = 19 }
     public enum ParticleSystemRenderMode { Billboard, Stretch, HorizontalBillboard, VerticalBillboard, Mesh, None }
 
-    public sealed class ParticleSystem : Component
+    public sealed partial class ParticleSystem : Component
     {
         // ---- settings ----
         internal float m_duration = 5f, m_simulationSpeed = 1f;
@@ -139,11 +139,6 @@ namespace UnityEngine
             Settle();
         }
 
-        /// <summary>No trigger module is simulated: no particle is ever inside a trigger.</summary>
-        public int GetTriggerParticles(ParticleSystemTriggerEventType type, List<Particle> particles) { particles.Clear(); return 0; }
-        public void SetTriggerParticles(ParticleSystemTriggerEventType type, List<Particle> particles) { }
-        public void SetTriggerParticles(ParticleSystemTriggerEventType type, List<Particle> particles, int offset, int count) { }
-
         // ---- simulation ----
         // Plays on waking (each activation), after a reset: an object made active again, or a copy, starts fresh.
         void OnEnable()
@@ -152,6 +147,7 @@ namespace UnityEngine
             m_particles.Clear();
             m_time = m_emitCarry = 0f;
             m_lastUpdate = Time.time;
+            Track();
             if (m_playOnAwake) DoPlay();
         }
 
@@ -484,7 +480,7 @@ namespace UnityEngine
         public float maxParticleSize { get; set; } = 0.5f;
     }
 
-    /// <summary>No particle collisions are simulated here: nothing produces these.</summary>
+    /// <summary>Not produced here (ParticleSystemCollision.cs sends OnParticleCollision with the object hit only).</summary>
     public struct ParticleCollisionEvent
     {
         internal Vector3 m_Intersection, m_Normal, m_Velocity;

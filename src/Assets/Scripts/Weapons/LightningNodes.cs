@@ -90,7 +90,7 @@ public class LightningNode : MonoBehaviour
                 //AND HE DOESN'T HAVE A PROJECTILE
                 if (lbp == null)
                 {
-                    lbp = ProjectilePool.pool.GetProjectile(this.data.projectileType).gameObject.GetComponent<LightningBeamProjectile>();
+                    lbp = ProjectilePool.pool.GetProjectile(this.data.projectileType) as LightningBeamProjectile;
                     if (lbp != null)
                     {
                         lbp.gameObject.SetActive(true);

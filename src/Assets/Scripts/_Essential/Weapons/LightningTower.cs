@@ -145,8 +145,8 @@ public class LightningTower : BaseWeapon {
             }
             DeductFuel();
             if (curProjectile == null) {
-                curProjectile = ProjectilePool.pool.GetProjectile(projectileToFire).gameObject.GetComponent<LightningBeamProjectile>();
-                curProjectile.gameObject.SetActive(true);
+                curProjectile = ProjectilePool.pool.GetProjectile(projectileToFire) as LightningBeamProjectile;
+                if (curProjectile != null) curProjectile.gameObject.SetActive(true);
             }       
             if(curTarget != null) {
                 if(parentTower != null) {
