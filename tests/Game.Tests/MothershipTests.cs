@@ -198,7 +198,7 @@ namespace Game.Tests
             GameObject panel = MothershipScene.GUI.panelLoadout;
             LoadoutSubPanel loadout = panel.GetComponentsInChildren<LoadoutSubPanel>(true)[0];
             Tap(MothershipScene.LoadoutButton);
-            Tap(loadout.saveButton.GetComponentInChildren<Button>());
+            Tap(loadout.overwriteButton.GetComponentInChildren<Button>());
             EngineHost.Run(Frames(1.2f));
             Assert.Equal(loadout.statusActiveString, loadout.statusText.text);
             // closed, it leaves with its exit clip

@@ -24,10 +24,11 @@ namespace Game.Tests
             Tap(MothershipScene.UpgradeButton);
             foreach (var s in GameData.FurtherSubsystems)
             {
-                // researched: its research point, then the research button
+                // researched: its research point, then the research button (the panel closes with its exit clip)
                 Tap(MothershipScene.UpgradePoint(s.research, 1).GetComponent<Button>());
                 Tap(MothershipScene.Research.researchButton);
                 Assert.Equal(1, Ship.CurrentSubSystemLevel(s.subsystem));
+                EngineHost.Run(Frames(0.6f));
             }
             Tap(MothershipScene.TurretButton);
             SubSystemSelect select = MothershipScene.SubSystemSelect;
@@ -40,7 +41,7 @@ namespace Game.Tests
                 Tap(select.selectButton);
                 Assert.Equal(s.subsystem, Ship.GetSubSystemTypeAtLocation(SubSystemLocation.Location2));
                 MothershipScene.SubSystemInfo.RemoveSubSystem();
-                EngineHost.Step();
+                EngineHost.Run(Frames(0.6f));
             }
             Assert.Empty(EngineHost.Exceptions);
         }
