@@ -284,7 +284,7 @@ public static partial class GameData
                 unlocked = false, purchased = false, unlockCost = 25000, threatLevel = 2f,
                 maximumResources = 100000, lootboxesAvailable = 1, difficulty = 0.4f, resources = 0.6f,
                 zoneName = "Vesta Drift", zoneText = "Pirate territory.",
-                missionText = "Push through the pirate lines.", levelType = LevelData.LevelType.normal,
+                missionText = "Destroy the drift's guardians, Yama and Anubis.", levelType = LevelData.LevelType.boss,
                 warningMessage = "Pirates ahead.", lockedOtherLevel = string.Empty
             },
             new LevelData
@@ -328,6 +328,7 @@ public static partial class GameData
         story.levelStory = new[]
         {
             new LevelStory { levelTag = LevelOneTag, chapters = new StoryChapter[0], flags = flags },
+            LevelTwoStory(),
         };
     }
 
@@ -573,10 +574,11 @@ public static partial class GameData
 
     // ---- assets in Resources ----
 
-    /// <summary>The project's assets the scripts load from Resources: level one's story, the cosmetics' models.</summary>
+    /// <summary>The project's assets the scripts load from Resources: the levels' stories, the cosmetics' models.</summary>
     public static void RegisterResources()
     {
         Resources.Register("Story/" + LevelOneTag, new TextAsset(LevelOneStoryXml));
+        Resources.Register("Story/" + LevelTwoTag, new TextAsset(LevelTwoStoryXml));
         Resources.Register("Cosmetic/AntennaHeads/antenna_dish", EngineHost.CreatePrefab("antenna_dish"));
         Resources.Register("Cosmetic/Topper/topper_fin", EngineHost.CreatePrefab("topper_fin"));
     }

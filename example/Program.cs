@@ -2,8 +2,9 @@
 // no more. It starts the leaderboard and news server stand-in, registers the scenes (made in code when
 // SceneManager loads them), loads scene 0 and steps the frame loop, printing the game's log. A player
 // taps through the game as a person would: quality, main menu, mothership, the first level (mining,
-// a subsystem, combat, dialogue), back to the mothership.
-// Usage: dotnet run --project example [-- --frames N]   (N bounds the frames run; default 3000)
+// a subsystem, combat, dialogue, docking), back to the mothership, the warp to the second sector bought,
+// the second level (its bosses), back again. On the same data folder again, it returns from the level it is at.
+// Usage: dotnet run --project example [-- --frames N]   (N bounds the frames run; default 4500)
 using System;
 using System.Linq;
 using Starlost.Server;
@@ -17,7 +18,7 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        budget = 3000;
+        budget = 4500;
         for (int i = 0; i + 1 < args.Length; i++)
             if (args[i] == "--frames") budget = int.Parse(args[i + 1]);
 
@@ -61,8 +62,18 @@ public static class Program
         Frames(60);
 
         Tap(MothershipScene.LaunchButton);
-        if (!Until(() => SceneManager.GetActiveScene().name == LevelScene.SceneName, 600)) return;
-        Say("level " + ShipController.control.currentLevel + " started");
+        if (!Until(() => SceneManager.GetActiveScene().name == LevelScene.SceneName || SceneManager.GetActiveScene().name == GameData.LevelTwoScene, 600)) return;
+        Say("level " + ShipController.control.currentLevel + " started; sector two "
+            + (ShipController.control.FindLevelDataByTag(GameData.LevelTwoTag).unlocked ? "open" : "locked") + "; story flags set: "
+            + string.Join(" ", StoryController.controller.levelStory.SelectMany(l => l.flags.Where(f => f.set).Select(f => l.levelTag + "." + f.tag))));
+        if (ShipController.control.currentLevel != GameData.LevelOneTag)
+        {
+            // a returning player (the same data folder): the level's story is done, its return-to-base button shown
+            Until(() => LevelScene.ReturnToBase.gameObject.activeInHierarchy, 300);
+            Tap(LevelScene.ReturnToBase);
+            if (Until(() => SceneManager.GetActiveScene().name == "Mothership", 300)) Say("back at the mothership, RU " + ShipController.control.Resources);
+            return;
+        }
 
         // mine the first asteroid: tap and hold on it (tapping also moves the story dialogue on)
         Asteroid rock = LevelScene.Asteroids.FirstOrDefault(a => a != null);
@@ -92,10 +103,61 @@ public static class Program
         Say("enemies killed " + ShipController.control.enemiesKilled + ", cargo " + ShipController.control.gameCargo
             + ", resources " + ShipController.control.gameResources + ", level finished: "
             + ShipController.control.FindLevelDataByTag(ShipController.control.currentLevel).finishedLevel);
+        Dock();
         Tap(LevelScene.ReturnToBase);
         if (!Until(() => SceneManager.GetActiveScene().name == "Mothership", 300)) return;
         Say("back at the mothership, RU " + ShipController.control.Resources);
         Frames(60);
+
+        // sector two is open: on the map, buy its warp, then launch
+        Tap(MothershipScene.MapButton);
+        Tap(MothershipScene.DestinationPoint(GameData.LevelTwoTag).GetComponent<UnityEngine.UI.Button>());
+        WarpLocationPanel warp = MothershipScene.WarpPanel;
+        Say("map: sector two " + warp.warpText.text);
+        Tap(warp.warpButton);
+        Say("warp bought: RU " + ShipController.control.Resources + ", current level " + ShipController.control.currentLevel);
+        Tap(warp.cancelButton);
+        Tap(MothershipScene.LaunchButton);
+        if (!Until(() => SceneManager.GetActiveScene().name == GameData.LevelTwoScene, 600)) return;
+        Say("level " + ShipController.control.currentLevel + " started");
+
+        // the bosses, Yama then Anubis, come at the ship, whose weapons fight them; tap the story through
+        foreach (BossBase boss in new BossBase[] { LevelScene.Yama, LevelScene.Anubis })
+        {
+            string name = boss.name;
+            Until(() =>
+            {
+                if (StoryController.controller.BusyWithStory() && Time.frameCount % 20 == 0) TapAt(Vector3.zero, 2);
+                return boss == null || boss.isDead;
+            }, budget);
+            Say(name + " destroyed; ship hull " + ShipController.control.gameHealth.ToString("F0") + ", shield " + ShipController.control.gameShield.ToString("F0"));
+        }
+        Until(() =>
+        {
+            if (StoryController.controller.BusyWithStory() && Time.frameCount % 20 == 0) TapAt(Vector3.zero, 2);
+            return LevelScene.ReturnToBase.gameObject.activeInHierarchy;
+        }, budget);
+        Say("level finished: " + ShipController.control.FindLevelDataByTag(GameData.LevelTwoTag).finishedLevel);
+        Dock();
+        Tap(LevelScene.ReturnToBase);
+        if (!Until(() => SceneManager.GetActiveScene().name == "Mothership", 300)) return;
+        Say("back at the mothership, RU " + ShipController.control.Resources);
+        Frames(60);
+    }
+
+    // the story told, fly into the mothership's dock (a stretch at a time) and stay until the hold is unloaded into RU
+    static void Dock()
+    {
+        while (StoryController.controller.BusyWithStory() && budget > 0) TapAt(Vector3.zero, 2);
+        long ru = ShipController.control.Resources;
+        int hold = ShipController.control.gameResources;
+        Frames(15); // a pause: a touch soon after the last tap would be a double tap, a dash
+        while (ShipController.control.gameResources > 0 && budget > 0)
+        {
+            Vector3 ship = SetStaticShipObject.shipTransformCache.position;
+            HoldOn(ship + Vector3.ClampMagnitude(LevelScene.Dock.transform.position - ship, 8f), 20);
+        }
+        Say("docked: the hold's " + hold + " RU unloaded, RU " + ru + " -> " + ShipController.control.Resources);
     }
 
     static void Say(string line) { Debug.Log("[start] " + line); }

@@ -48,11 +48,12 @@ public static partial class EndlessScene
     }
 
     /// <summary>The story level's scene as a mode's level: the level is the mode's (its LevelController tag has no story,
-    /// so the flag watchers switch themselves off when they start), the story's waiting scout is taken out, and the HUD
-    /// shows its timer (the modes count time down on it).</summary>
+    /// so the flag watchers switch themselves off when they start), the story's waiting scout and objectives are taken
+    /// out, and the HUD shows its timer (the modes count time down on it).</summary>
     public static void StoryLevelAsMode(string levelTag)
     {
         LevelController.levelcontroller.levelTag = levelTag;
+        CombatController.combatcontroller.objectives = new Objective[0];
         if (LevelScene.Enemy != null)
             Object.DestroyImmediate(LevelScene.Enemy.transform.parent.gameObject);
         GuiController hud = LevelScene.Hud;

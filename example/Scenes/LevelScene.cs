@@ -14,6 +14,9 @@
 // scouts; destroying two scouts (the waiting one and one sent) sets enemiesDefeated (SetFlagWhenEnemiesDead),
 // which tells "levelComplete"; its flag marks the level finished (LevelCompleteOnFlagSet), stops the spawner
 // and shows the HUD's return-to-base button, whose tap is ShipController.ReturnToMenu(true).
+//
+// The level's progression (the unlock and checkpoint at its end, its objectives, the mothership's dock) and level two,
+// "Level2", built by the same code: LevelProgression.cs and LevelBosses.cs.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -46,7 +49,8 @@ public static partial class LevelScene
     public static void Register()
     {
         Prefabs.Register();
-        EngineHost.RegisterScene(SceneName, scene => Build());
+        RegisterLevel(SceneName, GameData.LevelOneTag);
+        RegisterLevel(GameData.LevelTwoScene, GameData.LevelTwoTag);
     }
 
     static void Build()
@@ -55,7 +59,7 @@ public static partial class LevelScene
 
         Add<LevelController>("LevelController", null, l =>
         {
-            l.levelTag = GameData.LevelOneTag;
+            l.levelTag = LevelTag;
             l.sceneWidth = 100f;
             l.fuelUsagePerSecond = 5f;
             l.levelResourceMultiplier = 1f;
@@ -120,8 +124,7 @@ public static partial class LevelScene
         Ship = BuildShip();
         BuildSubsystems(combat);
         BuildCamera();
-        BuildWorld();
-        BuildStory();
+        BuildLevel(combat);
         SubsystemBar = BuildSubsystemBar();
 
         GameObject hubCanvas = new GameObject("MothershipCanvas", typeof(RectTransform), typeof(Canvas));
@@ -553,7 +556,7 @@ public static partial class LevelScene
             t.delayStart = true;
             t.TimeToStart = 1f;
         });
-        Watcher<TriggerFlagStateStartStory>(story, "EnemiesArriveStory", "firstAsteroidMined", true, t => t.storyTag = "enemiesArrive");
+        Watcher<TriggerFlagStateStartStory>(story, "EnemiesArriveStory", "firstAsteroidMined", true, t => Once(t, "enemiesArrive"));
         Watcher<EnableEnemyMovementOnTrigger>(story, "WakeScout", "enemiesArrived", true, e => e.enemiesToActivate = new BaseEnemy[] { Enemy });
         Watcher<EnableThreatSpawnOnFlagSet>(story, "StartWaves", "enemiesArrived", true, null);
         Watcher<SetFlagWhenEnemiesDead>(story, "ScoutsDestroyed", "enemiesDefeated", true, w =>
@@ -562,7 +565,7 @@ public static partial class LevelScene
             w.setFlagTo = true;
             w.enemyCount = new[] { new SetFlagWhenEnemiesDead.EnemyDeath { type = EnemyTypes.ScoutShip, quantity = ScoutsToDestroy } };
         });
-        Watcher<TriggerFlagStateStartStory>(story, "LevelCompleteStory", "enemiesDefeated", true, t => t.storyTag = "levelComplete");
+        Watcher<TriggerFlagStateStartStory>(story, "LevelCompleteStory", "enemiesDefeated", true, t => Once(t, "levelComplete"));
         Watcher<DisableThreatSpawnOnFlagSet>(story, "StopWaves", "levelComplete", true, null);
         Watcher<LevelCompleteOnFlagSet>(story, "LevelComplete", "levelComplete", true, null);
         Watcher<EnableObjectsIfFlagSet>(story, "ShowReturnToBase", "levelComplete", true, e => e.enableObjects = new[] { Hud.returnToBaseGO });

@@ -17,73 +17,30 @@ namespace Game.Tests
         /// <summary>A boss weapon firing BossProjectiles at the player: fireTime between shots, clip shots then a reload.</summary>
         static BossBasicWeapon Weapon(Transform boss, string name, float fireTime, int clip, float reload, int damage)
         {
-            GameObject shot = EngineHost.CreatePrefab(name + "Shot");
-            shot.layer = Prefabs.EnemyProjectileLayer;
-            shot.tag = "EnemyProjectile";
-            shot.AddComponent<SphereCollider>().isTrigger = true;
-            shot.AddComponent<Rigidbody>().isKinematic = true;
-            BossProjectile projectile = shot.AddComponent<BossProjectile>();
-            projectile.damage = damage;
-            projectile.speed = 15f;
-            projectile.timeToLive = 3f;
-            Kit.Fill(projectile);
-
-            return Kit.Add<BossBasicWeapon>(name, boss, w =>
+            GameObject shot = LevelScene.BossShot<BossProjectile>(name + "Shot", damage, 15f);
+            return LevelScene.BossGun<BossBasicWeapon>(boss, name, shot, fireTime, 30f, w =>
             {
-                w.priorityCurve = AnimationCurve.Constant(0f, 1f, 0.5f);
-                w.basePriority = 0.1f;
-                w.Range = 30f;
-                w.firingArc = 90f;
-                w.FireTime = fireTime;
                 w.clipAmount = clip;
                 w.clipReloadTime = reload;
-                w.projectileNeedsInstantiation = true;
-                w.projectileObject = shot;
-                w.projectilesRequired = 4;
-                w.projectilesFiredForward = false;
-                w.movementSpeed = w.rotationSpeed = 1f;
             });
         }
 
-        /// <summary>Level one with the intro told, a boss objective slider on the HUD and Yama 18 units ahead of the
+        /// <summary>Level one with the intro told and Yama, made as the boss level makes him, 18 units ahead of the
         /// ship (out of the pulse laser's range), facing it, with a quick two-shot gun and a slow cannon.</summary>
         static Yama StartWithYama(float health = 300f)
         {
             CombatWorld.StartFight();
-            GuiController hud = LevelScene.Hud;
-            ObjectiveSlider slider = Kit.Add<ObjectiveSlider>("BossSlider", hud.transform);
-            slider.gameObject.SetActive(false);
-            hud.objectiveSliders = new[] { slider };
-
             Vector3 at = CombatWorld.ShipPosition + new Vector3(0f, 0f, 18f);
-            return Kit.Add<Yama>("Yama", null, y =>
+            return LevelScene.Boss<Yama>("Yama", null, at, health, y =>
             {
-                GameObject go = y.gameObject;
-                go.tag = "Enemy";
-                go.layer = Prefabs.EnemyLayer;
-                go.transform.position = at;
-                go.transform.rotation = Quaternion.LookRotation(CombatWorld.ShipPosition - at);
-                Rigidbody rb = go.AddComponent<Rigidbody>();
-                rb.useGravity = false;
-                rb.drag = 2f;
-                rb.constraints = RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
-                y.collider = go.AddComponent<SphereCollider>();
-                ((SphereCollider)y.collider).radius = 2f;
-                Pathfinding.AIPathAgent agent = go.AddComponent<Pathfinding.AIPathAgent>();
-                agent.canMove = agent.canSearch = false;
-                agent.endReachedDistance = 8f;
-                y.allowSpawnRandomRotation = false;
-                y.startHealth = y.health = health;
-                y.baseTurretTargetting = 4;
-                y.baseturretDamage = 100f;
                 y.speed = 3f;
                 y.rotationSpeed = 2f;
                 y.startFlag = StartFlag;
                 y.setFlagOnDeath = DeathFlag;
                 y.weapons = new BossWeapon[]
                 {
-                    Weapon(go.transform, "Gun", 0.5f, 2, 2f, 30),
-                    Weapon(go.transform, "Cannon", 1.5f, 0, 0f, 80)
+                    Weapon(y.transform, "Gun", 0.5f, 2, 2f, 30),
+                    Weapon(y.transform, "Cannon", 1.5f, 0, 0f, 80)
                 };
             });
         }

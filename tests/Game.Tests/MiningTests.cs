@@ -145,19 +145,27 @@ namespace Game.Tests
         [Fact]
         public void DockingEmptiesTheHoldIntoTheShipsResources()
         {
-            // level one has no mothership dock: the test sets what its trigger sets each frame the ship sits in it
             CombatWorld.StartFight();
-            CombatController combat = CombatController.combatcontroller;
             long bank = Ship.Resources;
             long collected = LevelScene.Spawner.curlevel.resourcesCollected;
             Ship.gameResources = 2500;
             Ship.gameCargo = 150f;
+            Ship.gameFuel = 1000f;
 
-            System.Func<bool> docked = () => { combat.resourceDocked = true; return Ship.gameResources == 0; };
-            Assert.True(EngineHost.RunUntil(docked, Frames(5f)));
+            // a finger kept on the mothership's dock, behind the ship's start: the ship flies in and unloads
+            Input.PressMouseButton(0);
+            System.Func<bool> unloaded = () =>
+            {
+                Input.SetMousePosition(LevelWorld.ScreenPoint(LevelScene.Dock.transform.position));
+                return Ship.gameResources == 0;
+            };
+            Assert.True(EngineHost.RunUntil(unloaded, Frames(8f)));
+            Input.ReleaseMouseButton(0);
             Assert.Equal(0f, Ship.gameCargo);
             Assert.Equal(bank + 2500, Ship.Resources);
+            Assert.Equal(2500, Ship.totalResourcesMine);
             Assert.Equal(collected + 2500, LevelScene.Spawner.curlevel.resourcesCollected);
+            Assert.True(Ship.gameFuel > 1000f);
             Assert.Empty(EngineHost.Exceptions);
         }
     }

@@ -209,24 +209,12 @@ namespace Game.Tests
         [Fact]
         public void ObjectivesComeAndGoWithTheirFlags()
         {
-            LevelWorld.EnterLevel(() =>
-            {
-                StoryObjective objective = Kit.Add<StoryObjective>("StoryObjective");
-                CombatController.combatcontroller.objectives = new Objective[] { objective };
-                Kit.Add<StoryObjectiveController>("Objectives", null, o =>
-                {
-                    o.debug = false;
-                    o.objectiveText = new[]
-                    {
-                        new StoryObjectiveData { tagToWatch = "introTold", removeTagWhen = "firstAsteroidMined", Text = "Mine an asteroid" },
-                        new StoryObjectiveData { tagToWatch = "enemiesArrived", removeTagWhen = "enemiesDefeated", Text = "Destroy the scouts" },
-                    };
-                });
-            }, "introTold");
+            // the level's objectives (a StoryObjective the combat controller lists, its lines set by the level's flags)
+            LevelWorld.EnterLevel(null, "introTold");
             EngineHost.Run(2);
             string shown = GuiController.report.infoReadOut.text;
             Assert.Contains("Mine an asteroid", shown);
-            Assert.DoesNotContain("Destroy the scouts", shown);
+            Assert.DoesNotContain("Destroy the pirate scouts", shown);
             Assert.True(GuiController.report.objectivesTitle.activeSelf);
 
             LevelWorld.Flag("firstAsteroidMined").set = true;
@@ -234,11 +222,13 @@ namespace Game.Tests
             EngineHost.Run(2);
             shown = GuiController.report.infoReadOut.text;
             Assert.DoesNotContain("Mine an asteroid", shown);
-            Assert.Contains("Destroy the scouts", shown);
+            Assert.Contains("Destroy the pirate scouts", shown);
 
+            // the story's objective is never complete: the level ends by its flags, not by "Game Finished"
             LevelWorld.Flag("enemiesDefeated").set = true;
             EngineHost.Run(2);
-            Assert.DoesNotContain("Destroy the scouts", GuiController.report.infoReadOut.text);
+            Assert.DoesNotContain("Destroy the pirate scouts", GuiController.report.infoReadOut.text);
+            Assert.DoesNotContain(UnityEngine.Debug.Lines, l => l.Contains("Game Finished"));
             Assert.Empty(EngineHost.Exceptions);
         }
 

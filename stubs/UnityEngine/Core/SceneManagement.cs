@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.SceneManagement: loading a scene destroys what is not kept and lets the
 // host's builder for that scene create its objects (scenes themselves are not written), then raises sceneLoaded.
+// A scene nobody registered is not in the build: as Unity does, the load is refused with an error and nothing changes.
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -54,17 +55,31 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(NameOf(sceneBuildIndex), mode); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { pending.Add(new KeyValuePair<string, LoadSceneMode>(sceneName, mode)); pendingOps.Add(null); }
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            if (!InBuild(sceneName)) return;
+            pending.Add(new KeyValuePair<string, LoadSceneMode>(sceneName, mode));
+            pendingOps.Add(null);
+        }
 
         public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return LoadSceneAsync(NameOf(sceneBuildIndex), mode); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
+            if (!InBuild(sceneName)) return null;
             AsyncOperation op = new AsyncOperation();
             pending.Add(new KeyValuePair<string, LoadSceneMode>(sceneName, mode));
             pendingOps.Add(op);
             return op;
+        }
+
+        /// <summary>Whether a scene is in the build (registered); if not, the error Unity logs for such a load.</summary>
+        static bool InBuild(string sceneName)
+        {
+            if (EngineHost.SceneBuilder(sceneName, out System.Action<Scene> build)) return true;
+            Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.\nTo add a scene to the build settings use the menu File->Build Settings...");
+            return false;
         }
 
         static string NameOf(int index)
