@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     /// <summary>Level progression: level one's end unlocks sector two (UnlockNextLevel) and saves the story
     /// (StoryCheckpoint), so its flags outlast a restart; the mothership's dock (MothershipDock) moves the hold into
-    /// RU; a scene that is not in the build is not loaded.</summary>
+    /// RU; a level whose scene is not in the build is not loaded.</summary>
     public class ProgressionTests : EngineTest
     {
         static ShipController Ship { get { return ShipController.control; } }
@@ -90,16 +90,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ASceneNotInTheBuildIsRefusedWithAnErrorAndTheGameStaysWhereItIs()
+        public void ALevelWhoseSceneIsNotInTheBuildIsNotLoadedAndTheGameStaysWhereItIs()
         {
             LevelWorld.Startup();
-            Scene menu = SceneManager.GetActiveScene();
-            SceneManager.LoadScene("Level3");
-            Assert.Null(SceneManager.LoadSceneAsync("Level3"));
-            EngineHost.Run(2);
-            Assert.Equal(menu, SceneManager.GetActiveScene());
+            Scene here = SceneManager.GetActiveScene();
+            Ship.FindLevelDataByTag(GameData.LevelTwoTag).levelResource = "Level3";
+            Ship.StartCoroutine(Ship.NewGame(GameData.LevelTwoTag));
+            EngineHost.Run(5);
+            Assert.Equal(here, SceneManager.GetActiveScene());
             Assert.Contains(UnityEngine.Debug.Lines, l => l.Contains("Scene 'Level3' couldn't be loaded"));
-            Assert.NotNull(ShipController.control);
             Assert.Empty(EngineHost.Exceptions);
         }
     }
