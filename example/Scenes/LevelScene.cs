@@ -11,7 +11,7 @@
 //
 // The story (flags and chapters in GameData): the intro is told at once; mining the first asteroid tells
 // "enemiesArrive", which sets enemiesArrived: the waiting scout starts to hunt and the threat spawner sends
-// scouts; destroying two scouts (the waiting one and one sent) sets enemiesDefeated (SetFlagWhenEnemiesDead),
+// scouts (and assassins, once the player has mined an asteroid's worth; each carries scrap it drops); destroying two scouts (the waiting one and one sent) sets enemiesDefeated (SetFlagWhenEnemiesDead),
 // which tells "levelComplete"; its flag marks the level finished (LevelCompleteOnFlagSet), stops the spawner
 // and shows the HUD's return-to-base button, whose tap is ShipController.ReturnToMenu(true).
 using System.Collections.Generic;
@@ -40,6 +40,8 @@ public static partial class LevelScene
     public static SubsystemLoader SubsystemBar;
     /// <summary>The hub's screens, hidden in the level (they hide themselves outside a menu).</summary>
     public static MothershipGUI Hub;
+    /// <summary>The threat (LevelController.currentThreatLevel) from which the spawner sends assassins beside the scouts.</summary>
+    public const float AssassinThreat = 40f;
     /// <summary>Scouts destroyed that set enemiesDefeated: the waiting one and one the threat spawner sends.</summary>
     public const int ScoutsToDestroy = 2;
 
@@ -107,7 +109,18 @@ public static partial class LevelScene
                     minimumThreatLevel = 0f, maximumSpawnThreatLevel = 100f, minimumQuantity = 1, maximumQuantity = 2,
                     maximumSpawnTime = 3f, minimumSpawnTime = 1f, waveTimeMin = 5f, waveTimeMax = 10f, waveTime = 5f,
                     flagTag = string.Empty, unitTint = new Color[0], minScale = 1f, maxScale = 1f,
-                    minHealthMultiplier = 1f, maxHealthMultiplier = 1f
+                    minHealthMultiplier = 1f, maxHealthMultiplier = 1f,
+                    waveGivesReward = true, minThreatResources = 200, maxThreatResources = 600, minEnemiesToSplit = 2, maxEnemiesToSplit = 2
+                },
+                // once the player has mined a while (an asteroid's worth), assassins come too
+                new ThreatWave
+                {
+                    name = "Assassins", typeOfEnemy = EnemyTypes.Assassin, waveEnabled = true,
+                    minimumThreatLevel = AssassinThreat, maximumSpawnThreatLevel = 200f, minimumQuantity = 1, maximumQuantity = 2,
+                    maximumSpawnTime = 3f, minimumSpawnTime = 1f, waveTimeMin = 8f, waveTimeMax = 15f, waveTime = 8f,
+                    flagTag = string.Empty, unitTint = new Color[0], minScale = 1f, maxScale = 1f,
+                    minHealthMultiplier = 1f, maxHealthMultiplier = 1f,
+                    waveGivesReward = true, minThreatResources = 400, maxThreatResources = 1000, minEnemiesToSplit = 2, maxEnemiesToSplit = 2
                 },
             };
         });

@@ -7,7 +7,8 @@ namespace Game.Tests
 {
     /// <summary>Job 9, enemies: the threat spawner sends a scout from the enemy pool, it flies at the player
     /// (AIPathAgent), shoots (ScoutProjectile) into the shield and then the hull (CombatController.deductHealth),
-    /// and dies at 0 health with its kill counted (RegisterEnemyDeath: lootbox categories, ShipController.enemiesKilled).</summary>
+    /// and dies at 0 health with its kill counted (RegisterEnemyDeath: lootbox categories, ShipController.enemiesKilled);
+    /// once the player has mined, assassins (HoundShip) come too and ram the ship; each enemy drops the scrap its wave gave it.</summary>
     public class EnemyTests : EngineTest
     {
         static ShipController Ship { get { return ShipController.control; } }
@@ -73,6 +74,51 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AssassinsComeWithTheScoutsRamTheShipAndEveryKillDropsTheScrapItCarried()
+        {
+            // no gun on the ship: the enemies live until this test shoots them
+            CombatWorld.StartFight(ship => CombatWorld.Fit(ship, GameData.HardpointTags[0], WeaponType.Nothing));
+            // the player has mined an asteroid's worth: the threat lets the assassins in beside the scouts
+            Ship.gameResources = 2500;
+            StoryController.controller.setFlagByTag("enemiesArrived", true);
+            int shot = Prefabs.ScoutProjectile.GetComponent<ScoutProjectile>().damage;
+            int ram = CombatWorld.Prefab<EnemyRamWeapon>("Enemy/" + EnemyTypes.Assassin).damage;
+
+            // the scout (DummyTarget) shoots from its range, the assassin (HoundShip) flies into the ship: each hit lands
+            DummyTarget scout = null;
+            HoundShip hound = null;
+            bool shotLanded = false, rammed = false;
+            float shield = Ship.gameShield;
+            for (int i = 0; i < Frames(20f) && !(shotLanded && rammed); i++)
+            {
+                EngineHost.Step();
+                if (StoryController.controller.BusyWithStory()) StoryController.controller.ScreenClicked();
+                scout = scout ?? CombatWorld.Active<DummyTarget>().FirstOrDefault(d => d != LevelScene.Enemy);
+                hound = hound ?? CombatWorld.Active<HoundShip>().FirstOrDefault();
+                float hit = shield - Ship.gameShield;
+                shotLanded |= System.Math.Abs(hit - Hit(shot)) <= 1f;
+                rammed |= System.Math.Abs(hit - Hit(ram)) <= 1f && Vector3.Distance(hound.transform.position, CombatWorld.ShipPosition) < 2f;
+                shield = Ship.gameShield;
+            }
+            Assert.True(shotLanded && rammed, "shot " + shotLanded + ", ram " + rammed);
+            // a hit shows on the scout's bar
+            scout.DoDamage(null, scout.health / 2f, BaseProjectile.DamageType.Normal);
+            Assert.Equal(scout.health / scout.startHealth, scout.healthBar.slider.value, 3);
+
+            // killed, each drops where it fell the scrap its wave gave it to carry
+            foreach (BaseEnemy enemy in new BaseEnemy[] { scout, hound })
+            {
+                int carried = enemy.resourcesToDrop;
+                Assert.True(carried > 0, enemy.typeOfEnemy + " carries nothing");
+                Vector3 at = enemy.transform.position;
+                enemy.DoDamage(null, enemy.health * 10f, BaseProjectile.DamageType.Heavy);
+                EngineHost.Step();
+                Assert.Contains(CombatWorld.Active<Resource>(), r => r.typeOfResource == ResourceType.scrap && r.Value == carried && Vector3.Distance(r.transform.position, at) < 1.5f);
+            }
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
         public void AKillIsCountedOnceUnderItsOwnTypeAndTheEnemyGoesBackToThePool()
         {
             CombatWorld.StartFight();
@@ -98,6 +144,35 @@ namespace Game.Tests
             Assert.False(fighter.gameObject.activeSelf);
             Assert.Equal(killed + 1, Ship.enemiesKilled);
             Assert.Equal(fighters + 1, Kills(LootboxCategory.KillsFighter));
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void ACapitalShipsTurretsFightForItAndBlowUpWithIt()
+        {
+            CombatWorld.StartFight(ship => CombatWorld.Fit(ship, GameData.HardpointTags[0], WeaponType.Nothing));
+            LevelScene.Enemy.DoDamage(null, 1000f, BaseProjectile.DamageType.Heavy);
+            EngineHost.Run(Frames(1.5f));
+            BaseEnemy capital = EnemyPoolController.poolControl.inactiveEnemy(EnemyTypes.CapitalShip, true);
+            capital.Spawn(CombatWorld.ShipPosition + new Vector3(-15f, 0f, 10f));
+            Assert.IsType<CapitalShip>(capital);
+
+            // its two turrets spawn with it and fire together on the ship in their range
+            float shield = Ship.gameShield;
+            int shot = Prefabs.TurretProjectile.GetComponent<ScoutProjectile>().damage;
+            Assert.True(EngineHost.RunUntil(() => Ship.gameShield < shield, Frames(5f)));
+            Assert.Equal(shield - 2 * Hit(shot), Ship.gameShield);
+            Assert.All(capital.turrets, t => Assert.Contains(t, EnemyController.control.EnemyRawList()));
+
+            // the hull destroyed, its turrets blow up with it: three kills, and no more fire
+            capital.DoDamage(null, capital.health, BaseProjectile.DamageType.Heavy);
+            EngineHost.Run(Frames(capital.deathTimer + 0.5f));
+            Assert.Equal(1, Combat.currentEnemiesKilled[(int)EnemyTypes.CapitalShip]);
+            Assert.Equal(2, Combat.currentEnemiesKilled[(int)EnemyTypes.Turret]);
+            Assert.All(capital.turrets, t => Assert.False(t.gameObject.activeInHierarchy));
+            shield = Ship.gameShield;
+            EngineHost.Run(Frames(3f));
+            Assert.True(Ship.gameShield >= shield);
             Assert.Empty(EngineHost.Exceptions);
         }
 
