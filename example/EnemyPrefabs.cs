@@ -63,13 +63,12 @@ public static partial class Prefabs
         return go;
     }
 
-    /// <summary>What every enemy's script holds: its kind and health, the player's weapons' targetting, its spawn and
-    /// death, the layers its AI looks through, and its health bar.</summary>
-    static void EnemyStats(BaseEnemy e, EnemyTypes type, Collider col, MeshRenderer model, float health)
+    /// <summary>What every enemy's script holds (the bosses' too): its health, the player's weapons' targetting, its
+    /// spawn and death, the layers its AI looks through, and its health bar.</summary>
+    static void EnemyStats(BaseEnemy e, Collider col, MeshRenderer model, float health)
     {
         e.collider = col;
         e.modelMeshes = new[] { model };
-        e.typeOfEnemy = type;
         e.startHealth = e.health = health;
         e.baseTurretTargetting = 2;
         e.baseturretDamage = 20f;
@@ -99,7 +98,8 @@ public static partial class Prefabs
         beam.localPosition = new Vector3(0f, 0f, 1.5f);
         Add<IonFrigate>(go, f =>
         {
-            EnemyStats(f, type, col, model, type == EnemyTypes.T2IonFrigate ? 1600f : 900f);
+            EnemyStats(f, col, model, type == EnemyTypes.T2IonFrigate ? 1600f : 900f);
+            f.typeOfEnemy = type;
             f.firingRange = 14f;
             f.timeBetweenShots = 4f;
             f.damage = 150f;
@@ -136,7 +136,8 @@ public static partial class Prefabs
         barrel.localPosition = new Vector3(0f, 0f, 1f);
         return Add<FixedEnemyTurret>(go, t =>
         {
-            EnemyStats(t, type, col, model, health);
+            EnemyStats(t, col, model, health);
+            t.typeOfEnemy = type;
             t.projectile = TurretProjectile;
             t.projectileQuantity = 4;
             t.firingRange = 20f;
@@ -167,7 +168,8 @@ public static partial class Prefabs
         }
         Add<CapitalShip>(go, c =>
         {
-            EnemyStats(c, type, col, model, 3000f);
+            EnemyStats(c, col, model, 3000f);
+            c.typeOfEnemy = type;
             c.projectile = c.W2Projectile = TurretProjectile;
             c.projectileQuantity = c.W2ProjectileQuantity = 4;
             c.firingRange = 20f;
@@ -190,7 +192,8 @@ public static partial class Prefabs
         go.AddComponent<EnemyRamWeaponCollider>().rammingWeapon = ram;
         Add<HoundShip>(go, h =>
         {
-            EnemyStats(h, type, col, model, type == EnemyTypes.T2Assassin ? 600f : 300f);
+            EnemyStats(h, col, model, type == EnemyTypes.T2Assassin ? 600f : 300f);
+            h.typeOfEnemy = type;
             h.normalWeight = 1f;
             h.normalThrust = 5f;
             h.attackingWeight = 3f;
@@ -226,7 +229,8 @@ public static partial class Prefabs
         GameObject go = EnemyBody(type, 1f, 4f, out SphereCollider col, out MeshRenderer model);
         Add<BeetleShip>(go, b =>
         {
-            EnemyStats(b, type, col, model, 400f);
+            EnemyStats(b, col, model, 400f);
+            b.typeOfEnemy = type;
             b.normalWeight = 1f;
             b.normalThrust = 4f;
             b.attackingWeight = 3f;

@@ -408,7 +408,7 @@ public static partial class GameData
         endless.easySectorRequirement = LevelTwoTag;
         endless.waveItemList = new[]
         {
-            new EndlessWaveItem { title = "Scout ships", itemType = EndlessWaveItemType.BaseEnemy, enemyType = EnemyTypes.ScoutShip, prefabName = string.Empty, baseDangerRating = 5f, basePerformanceRating = 5f, requiredDangerRating = 0f },
+            new EndlessWaveItem { title = "Scout ships", itemType = EndlessWaveItemType.BaseEnemy, enemyType = EnemyTypes.ScoutShip, prefabName = string.Empty, baseDangerRating = 5f, basePerformanceRating = 8f, requiredDangerRating = 0f },
             new EndlessWaveItem { title = "Light attack ships", itemType = EndlessWaveItemType.BaseEnemy, enemyType = EnemyTypes.LightAttack, prefabName = string.Empty, baseDangerRating = 10f, basePerformanceRating = 8f, requiredDangerRating = 40f },
         };
         endless.waveBadgeList = new[]
@@ -417,6 +417,7 @@ public static partial class GameData
             new EndlessWaveBadge { title = "SILVER", lowValue = 50f, highValue = 80f },
             new EndlessWaveBadge { title = "BRONZE", lowValue = 80f, highValue = 100000f },
         };
+        FillEndlessWaves(endless);
     }
 
     // ---- ChallengeController ----

@@ -74,6 +74,7 @@ public static partial class EndlessScene
         level.minimumDistanceResourceMultiplier = 1f;
         level.maximumDistanceResourceMultiplier = 1f;
         AsteroidSpawner = Kit.Add<AsteroidSpawner>("AsteroidSpawner");
+        BuildEnemies();
 
         // the HUD's arrows, on the ship: each points at one of the wave's last enemies
         List<Arrow> arrows = new List<Arrow>();

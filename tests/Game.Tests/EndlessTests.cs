@@ -1,12 +1,16 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
 {
     /// <summary>Job 13: endless mode: a run's waves spawn, a cleared wave pays its reward on the end-wave screen, a wave
-    /// out of time or a lost ship opens the death screen, and the run is cashed out.</summary>
+    /// out of time or a lost ship opens the death screen, and the run is cashed out. A wave sends every enemy of each of
+    /// its kinds (the level's enemy pool has room for them), a boss wave ends when its bosses die, and each mode opens
+    /// with the second sector.</summary>
     public class EndlessTests : EngineTest
     {
         static EndlessController Run { get { return EndlessController.instance; } }
@@ -76,6 +80,111 @@ namespace Game.Tests
             Assert.Equal(1, Run.pbEasyWaves);
             Assert.Equal((long)reward, Run.pbEasyRU);
             Assert.Equal(Run.currentScore, Run.pbEasyScore);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        /// <summary>The enemies of the current wave's item that are out and alive.</summary>
+        static int Out(EndlessWaveItem item) { return item.baseEnemies.Distinct().Count(e => e.isActiveAndEnabled && !e.IsDead()); }
+
+        [Fact]
+        public void EndlessWavesSendTheirFullCountOfEachKind()
+        {
+            LevelWorld.Endless("easy");
+            bool twoClasses = false;
+            for (int wave = 1; wave <= 3 && !twoClasses; wave++)
+            {
+                StartWave();
+                Assert.All(Run.currentWave.items, item => Assert.Equal(item.quantity, Out(item)));
+                twoClasses = WaveEnemies().Select(e => e.GetType()).Distinct().Count() > 1;
+                ClearWave(wave);
+            }
+            Assert.True(twoClasses);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void TheEndlessPoolHoldsTheMostEachEnemyItemCanSend()
+        {
+            // each enemy item in turn leads a wave (the controller's debug pick), asking for the most it can ever ask
+            EndlessWaveItem[] items = null;
+            LevelWorld.Endless("easy", () =>
+            {
+                Run.debugging = true;
+                items = Run.waveItemList.Where(i => i.itemType == EndlessWaveItemType.BaseEnemy).ToArray();
+                foreach (EndlessWaveItem item in items)
+                {
+                    item.canIncreaseQuantity = false;
+                    item.quantity = (int)((Run.performanceRating - 1f) / item.basePerformanceRating / 1.3f) - 1;
+                }
+                items[0].debugSpawn = true;
+            });
+            for (int i = 0; i < items.Length; i++)
+            {
+                StartWave();
+                Assert.Contains(items[i], Run.currentWave.items);
+                Assert.Equal(items[i].quantity, Out(items[i]));
+                items[i].debugSpawn = false;
+                if (i + 1 < items.Length) items[i + 1].debugSpawn = true;
+                ClearWave(i + 1);
+            }
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void ABossWaveEndsOnlyWhenItsBossesDie()
+        {
+            LevelWorld.Endless("easy", () =>
+            {
+                Run.debugging = true;
+                foreach (EndlessWaveItem item in Run.waveItemList) item.debugSpawn = item.itemType == EndlessWaveItemType.BossEnemy;
+            });
+            StartWave();
+            BossBase[] bosses = WaveEnemies().OfType<BossBase>().ToArray();
+            Assert.Equal(2, bosses.Length);
+            Assert.Contains(bosses, b => b is YamaEndless);
+            Assert.Contains(bosses, b => b is ShivaEndless);
+            float[] far = bosses.Select(b => Vector3.Distance(b.transform.position, CombatWorld.ShipPosition)).ToArray();
+
+            // they fly at the ship and open fire, their health on the HUD
+            Assert.True(EngineHost.RunUntil(() => bosses.All(b => b.weapons.Any(w => w.projectileList.Any(p => p.isActive()))), Frames(10f)));
+            for (int i = 0; i < bosses.Length; i++)
+                Assert.True(Vector3.Distance(bosses[i].transform.position, CombatWorld.ShipPosition) < far[i]);
+            Assert.Equal(2, LevelScene.Hud.objectiveSliders.Count(s => s.isTaken));
+
+            // the rest of the wave destroyed, the wave goes on while a boss lives
+            foreach (BaseEnemy enemy in WaveEnemies().Except(bosses)) enemy.DoDamage(null, enemy.health * 10f, BaseProjectile.DamageType.Heavy);
+            bosses[0].DoDamage(null, bosses[0].health, BaseProjectile.DamageType.Heavy);
+            EngineHost.Run(Frames(1f));
+            Assert.Equal(0, Run.completedWaves);
+            bosses[1].DoDamage(null, bosses[1].health, BaseProjectile.DamageType.Heavy);
+            Assert.True(EngineHost.RunUntil(() => Run.completedWaves == 1, Frames(1f)));
+            Assert.DoesNotContain(LevelScene.Hud.objectiveSliders, s => s.isTaken);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void EachEndlessModeOpensWithTheSecondSector()
+        {
+            PlayerPrefs.SetInt("QualitySet", 1);
+            Scenes.Register();
+            SceneManager.LoadScene(0);
+            Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == EndlessScene.MainMenuSceneName, Frames(0.5f)));
+            GameModeGUIController panel = MainMenuScene.Endless;
+            Assert.True(EngineHost.RunUntil(() => panel.unfoldButton.activeInHierarchy, Frames(3f)));
+            Tap(panel.unfoldButton.transform);
+            string sector = ShipController.control.FindLevelDataByTag(GameData.LevelTwoTag).levelName;
+            foreach (ModeDifficultyButton mode in panel.modeButtons)
+            {
+                Tap(mode);
+                Assert.True(panel.endlessLockedInfo.activeSelf, mode.mode);
+                Assert.Equal("Endless " + mode.mode + " opens once you reach " + sector + ".", panel.endlessLockedDescription.text);
+            }
+            ShipController.control.FindLevelDataByTag(GameData.LevelTwoTag).unlocked = true;
+            foreach (ModeDifficultyButton mode in panel.modeButtons)
+            {
+                Tap(mode);
+                Assert.True(panel.endlessUnlockedInfo.activeSelf, mode.mode);
+            }
             Assert.Empty(EngineHost.Exceptions);
         }
 

@@ -27,10 +27,12 @@ namespace Game.Tests
         }
 
         /// <summary>Start-up, then an endless run of the given difficulty, started as the main menu's endless panel starts
-        /// it (EndlessController.endlessType, ShipController.customLevel "endless", then NewGame of the endless level).</summary>
-        public static void Endless(string difficulty)
+        /// it (EndlessController.endlessType, ShipController.customLevel "endless", then NewGame of the endless level);
+        /// before calls the start-up's controllers first.</summary>
+        public static void Endless(string difficulty, Action before = null)
         {
             Startup();
+            before?.Invoke();
             EndlessController.instance.endlessType = difficulty;
             ShipController.control.customLevel = GameData.EndlessTag;
             NewGame(GameData.EndlessTag);

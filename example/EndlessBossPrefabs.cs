@@ -1,0 +1,128 @@
+// The endless bosses (Resources "Endless/BossEnemies/<name>", which an endless wave's BossEnemy item loads): Yama
+// (YamaEndless) with a quick gun and a slow cannon (BossBasicWeapon), and Shiva (ShivaEndless) with her dumbfire and
+// homing rockets (BossShivaDumbfireRocket, BossShivaHomingRocket), whose muzzles, engines, sounds and damage marks are
+// her effects rig (ShivaEffects). Each flies at the player, fires its weapons in range, shows its health on a HUD
+// objective slider, and drops its scrap when destroyed.
+using UnityEngine;
+using Pathfinding;
+
+public static partial class Prefabs
+{
+    public const string YamaEndlessName = "YamaEndless", ShivaEndlessName = "ShivaEndless";
+
+    /// <summary>Registers the endless bosses. Prefabs.Register calls it.</summary>
+    static void EndlessBosses()
+    {
+        GameObject yama = BossBody(YamaEndlessName, out SphereCollider yamaCol, out MeshRenderer yamaModel);
+        Add<YamaEndless>(yama, y =>
+        {
+            EnemyStats(y, yamaCol, yamaModel, 3000f);
+            y.baseTurretTargetting = 4;
+            y.baseturretDamage = 100f;
+            y.resourcesToDrop = 5000;
+            y.deathEffectTag = "explosionLarge";
+            y.effectsToUse = new[] { "explosionLarge" };
+            y.speed = 6f;
+            y.rotationSpeed = 2f;
+            y.angryMovementSpeed = 8f;
+            y.angryRotationSpeed = 3f;
+            y.weapons = new BossWeapon[]
+            {
+                BossGun<BossBasicWeapon>(yama.transform, "Gun", 0.5f, 2, 2f, 40),
+                BossGun<BossBasicWeapon>(yama.transform, "Cannon", 1.5f, 0, 0f, 90),
+            };
+        });
+        Resources.Register("Endless/BossEnemies/" + YamaEndlessName, yama);
+
+        GameObject shiva = BossBody(ShivaEndlessName, out SphereCollider shivaCol, out MeshRenderer shivaModel);
+        ShivaEffects effects = Add<ShivaEffects>(Kit.Child(shiva.transform, "Effects"), e =>
+        {
+            e.audioSources = new[] { Kit.Child(e.transform, "Audio").AddComponent<AudioSource>() };
+            e.damageTakenClip = new[] { GameData.Clip("shivaHit") };
+            e.meshes = new Renderer[] { shivaModel };
+            e.dumbfireRocketsMuzzleEffects = Muzzles(e.transform, "Dumbfire");
+            e.homingRocketsMuzzleEffects = Muzzles(e.transform, "Homing");
+            e.damageEffects = new GameObject[3];
+            for (int i = 0; i < e.damageEffects.Length; i++)
+                e.damageEffects[i] = Kit.Child(e.transform, "Damage" + (i + 1), false);
+        });
+        Add<ShivaEndless>(shiva, s =>
+        {
+            EnemyStats(s, shivaCol, shivaModel, 5000f);
+            s.baseTurretTargetting = 4;
+            s.baseturretDamage = 100f;
+            s.resourcesToDrop = 8000;
+            s.deathEffectTag = "explosionLarge";
+            s.projectileDetector = shivaCol;
+            s.speed = 5f;
+            s.angrySpeed = 7f;
+            s.reverseSpeed = 3f;
+            s.boosterSpeed = 12f;
+            s.rotationSpeed = 2f;
+            s.angryRotationSpeed = 3f;
+            s.strafeForce = 5f;
+            s.weapons = new BossWeapon[]
+            {
+                BossGun<BossShivaDumbfireRocket>(shiva.transform, "DumbfireRockets", 1f, 3, 2f, 50),
+                BossGun<BossShivaHomingRocket>(shiva.transform, "HomingRockets", 2.5f, 0, 0f, 80),
+            };
+        });
+        Resources.Register("Endless/BossEnemies/" + ShivaEndlessName, shiva);
+    }
+
+    /// <summary>A boss's body: on the Enemy layer and tag, a large sphere, a model and the A* agent its script steers
+    /// (stopping a little way off the player).</summary>
+    static GameObject BossBody(string name, out SphereCollider col, out MeshRenderer model)
+    {
+        GameObject go = Asset(name, EnemyLayer, "Enemy");
+        Body(go, 10f, 2f);
+        col = Sphere(go, 2f);
+        model = Model(go);
+        AIPathAgent agent = go.AddComponent<AIPathAgent>();
+        agent.slowdownDistance = 4f;
+        agent.endReachedDistance = 8f;
+        return go;
+    }
+
+    /// <summary>A boss weapon firing its own BossProjectiles at the player in range and arc: fireTime between shots, clip
+    /// shots then a reload (no clip: 0).</summary>
+    static T BossGun<T>(Transform boss, string name, float fireTime, int clip, float reload, int damage) where T : BossWeapon
+    {
+        GameObject shot = Asset(name + "Shot", EnemyProjectileLayer, "EnemyProjectile");
+        Sphere(shot, 0.4f, true);
+        Body(shot, 0.1f, 0f, true);
+        Add<BossProjectile>(shot, p =>
+        {
+            p.damage = damage;
+            p.speed = 15f;
+            p.timeToLive = 3f;
+            p.hitEffectTag = "playerHit";
+        });
+        T weapon = Add<T>(Kit.Child(boss, name), w =>
+        {
+            w.priorityCurve = AnimationCurve.Constant(0f, 1f, 0.5f);
+            w.basePriority = 0.1f;
+            w.Range = 30f;
+            w.firingArc = 90f;
+            w.FireTime = fireTime;
+            w.clipAmount = clip;
+            w.clipReloadTime = reload;
+            w.projectileNeedsInstantiation = true;
+            w.projectileObject = shot;
+            w.projectilesRequired = 4;
+            w.projectilesFiredForward = false;
+            w.movementSpeed = w.rotationSpeed = 1f;
+        });
+        return weapon;
+    }
+
+    /// <summary>A pair of muzzle flashes on Shiva's effects rig.</summary>
+    static ParticleSystem[] Muzzles(Transform rig, string name)
+    {
+        return new[]
+        {
+            Kit.Child(rig, name + "Left").AddComponent<ParticleSystem>(),
+            Kit.Child(rig, name + "Right").AddComponent<ParticleSystem>(),
+        };
+    }
+}
