@@ -16,11 +16,7 @@ public static partial class Prefabs
         GameObject yama = BossBody(YamaEndlessName, out SphereCollider yamaCol, out MeshRenderer yamaModel);
         Add<YamaEndless>(yama, y =>
         {
-            EnemyStats(y, yamaCol, yamaModel, 3000f);
-            y.baseTurretTargetting = 4;
-            y.baseturretDamage = 100f;
-            y.resourcesToDrop = 5000;
-            y.deathEffectTag = "explosionLarge";
+            BossStats(y, yamaCol, yamaModel, 3000f, 5000);
             y.effectsToUse = new[] { "explosionLarge" };
             y.speed = 6f;
             y.rotationSpeed = 2f;
@@ -48,11 +44,7 @@ public static partial class Prefabs
         });
         Add<ShivaEndless>(shiva, s =>
         {
-            EnemyStats(s, shivaCol, shivaModel, 5000f);
-            s.baseTurretTargetting = 4;
-            s.baseturretDamage = 100f;
-            s.resourcesToDrop = 8000;
-            s.deathEffectTag = "explosionLarge";
+            BossStats(s, shivaCol, shivaModel, 5000f, 8000);
             s.projectileDetector = shivaCol;
             s.speed = 5f;
             s.angrySpeed = 7f;
@@ -84,9 +76,20 @@ public static partial class Prefabs
         return go;
     }
 
+    /// <summary>What a boss's script holds beyond an enemy's: the player's weapons aim at it first and hit it harder, it
+    /// blows up large and drops the scrap it carries.</summary>
+    static void BossStats(BossBase boss, Collider col, MeshRenderer model, float health, int scrap)
+    {
+        EnemyStats(boss, col, model, health);
+        boss.baseTurretTargetting = 4;
+        boss.baseturretDamage = 100f;
+        boss.resourcesToDrop = scrap;
+        boss.deathEffectTag = "explosionLarge";
+    }
+
     /// <summary>A boss weapon firing its own BossProjectiles at the player in range and arc: fireTime between shots, clip
     /// shots then a reload (no clip: 0).</summary>
-    static T BossGun<T>(Transform boss, string name, float fireTime, int clip, float reload, int damage) where T : BossWeapon
+    public static T BossGun<T>(Transform boss, string name, float fireTime, int clip, float reload, int damage) where T : BossWeapon
     {
         GameObject shot = Asset(name + "Shot", EnemyProjectileLayer, "EnemyProjectile");
         Sphere(shot, 0.4f, true);

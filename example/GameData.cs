@@ -451,6 +451,7 @@ public static partial class GameData
                 missions = missions
             },
         };
+        FillOtherChallenges(challenges, hardPoints, subSystems, upgrades);
     }
 
     static ChallengeController.ChallengeMissionHolder Mission(string tag, ChallengeController.ChallengeMode mode, string unlockLevel, int ru, int nanocores,

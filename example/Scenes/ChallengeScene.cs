@@ -10,7 +10,8 @@
 //
 // Each mission's items are the prefab Resources "Challenge/<challenge tag>^<mission tag>" (ChallengeController.LoadScenario),
 // made here: a TimedSpawner sending scout ships once the mission runs, a KillVictory counting them (the victory rule),
-// DeathDefeat and TimerDefeat (the defeat rules), ChallengeExtras and the ChallengeVictory that checks the rules.
+// DeathDefeat and TimerDefeat (the defeat rules), ChallengeExtras and the ChallengeVictory that checks the rules (the
+// other challenges' missions: ChallengeMissions).
 //
 // The mission, as the game runs it: the challenge screen opens (its intro's end event starts loading the mission:
 // PanelButtonManager.ActivateButtons); once the items are in, its start button (LaunchButton) lets time run; the scouts
@@ -134,23 +135,16 @@ public static partial class ChallengeScene
 
     static void RegisterMissions()
     {
+        RegisterOtherMissions();
         foreach (ChallengeController.ChallengeHolder challenge in ChallengeController.instance.challenges)
             foreach (ChallengeController.ChallengeMissionHolder mission in challenge.missions)
-            {
-                string path = "Challenge/" + challenge.tag + "^" + mission.tag;
-                if (Resources.Load(path) == null)
-                    Mission(path, ScoutsPerMode.TryGetValue(mission.mode, out int scouts) ? scouts : 2);
-            }
+                Mission(challenge.tag + "^" + mission.tag, ScoutsPerMode.TryGetValue(mission.mode, out int scouts) ? scouts : 2);
     }
 
-    static void Mission(string path, int scouts)
+    static void Mission(string name, int scouts)
     {
-        Kit.Prefab<ChallengeExtras>(path, extras =>
+        MissionItems(name, TimeLimit, (extras, t) =>
         {
-            Transform t = extras.transform;
-            extras.itemHolder = Kit.Child(t, "Items").transform;
-            extras.items = new GameObject[0];
-
             KillVictory kills = Kit.Add<KillVictory>("Kills", t, k =>
             {
                 k.killsRequired = k.killsLeft = scouts;
@@ -159,28 +153,8 @@ public static partial class ChallengeScene
                 k.guiFinished = "All scouts destroyed!";
                 k.Priority = 1;
             });
-            Kit.Add<TimedSpawner>("Scouts", t, s =>
-            {
-                s.transform.localPosition = new Vector3(12f, 0f, 8f);
-                s.useEnemyType = true;
-                s.enemyType = EnemyTypes.ScoutShip;
-                s.itemType = EndlessWaveItemType.BaseEnemy;
-                s.quantity = scouts;
-                s.formation = Formation.Random;
-                s.formationScale = 1f;
-                s.timeAfterStart = 1f;
-                s.offsetFromPlayerPosition = true;
-                s.resourceName = string.Empty;
-                s.spawnVictoryLink = kills;
-            });
-            DeathDefeat death = Kit.Add<DeathDefeat>("Death", t);
-            TimerDefeat timer = Kit.Add<TimerDefeat>("Timer", t, d => d.timeLimit = d.timeLeft = TimeLimit);
-            // last: it starts checking once the rules it checks have started
-            Kit.Add<ChallengeVictory>("Victory", t, v =>
-            {
-                v.victoryConditions = new VictoryBase[] { kills };
-                v.failConditions = new VictoryBase[] { death, timer };
-            });
+            Spawner(t, "Scouts", EnemyTypes.ScoutShip, scouts, new Vector3(12f, 0f, 8f), true, kills);
+            return kills;
         });
     }
 

@@ -179,8 +179,9 @@ public static partial class EndlessScene
         SceneManager.LoadScene(MainMenuSceneName);
     }
 
-    /// <summary>The rocks the asteroid spawner puts in the belt after each wave (LevelController.asteroids).</summary>
-    static GameObject AsteroidPrefab()
+    /// <summary>The rocks the asteroid spawner puts in the belt after each wave (LevelController.asteroids); the
+    /// challenges' asteroid fields are made of them too.</summary>
+    public static GameObject AsteroidPrefab()
     {
         if (asteroidPrefab != null)
             return asteroidPrefab;

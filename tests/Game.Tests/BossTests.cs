@@ -17,32 +17,7 @@ namespace Game.Tests
         /// <summary>A boss weapon firing BossProjectiles at the player: fireTime between shots, clip shots then a reload.</summary>
         static BossBasicWeapon Weapon(Transform boss, string name, float fireTime, int clip, float reload, int damage)
         {
-            GameObject shot = EngineHost.CreatePrefab(name + "Shot");
-            shot.layer = Prefabs.EnemyProjectileLayer;
-            shot.tag = "EnemyProjectile";
-            shot.AddComponent<SphereCollider>().isTrigger = true;
-            shot.AddComponent<Rigidbody>().isKinematic = true;
-            BossProjectile projectile = shot.AddComponent<BossProjectile>();
-            projectile.damage = damage;
-            projectile.speed = 15f;
-            projectile.timeToLive = 3f;
-            Kit.Fill(projectile);
-
-            return Kit.Add<BossBasicWeapon>(name, boss, w =>
-            {
-                w.priorityCurve = AnimationCurve.Constant(0f, 1f, 0.5f);
-                w.basePriority = 0.1f;
-                w.Range = 30f;
-                w.firingArc = 90f;
-                w.FireTime = fireTime;
-                w.clipAmount = clip;
-                w.clipReloadTime = reload;
-                w.projectileNeedsInstantiation = true;
-                w.projectileObject = shot;
-                w.projectilesRequired = 4;
-                w.projectilesFiredForward = false;
-                w.movementSpeed = w.rotationSpeed = 1f;
-            });
+            return Prefabs.BossGun<BossBasicWeapon>(boss, name, fireTime, clip, reload, damage);
         }
 
         /// <summary>Level one with the intro told, a boss objective slider on the HUD and Yama 18 units ahead of the

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -6,7 +7,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>Job 14: challenges: a mission's victory rule won (reward, personal best) or a defeat rule lost
-    /// (ChallengeController, ChallengeModeGUI, ChallengeVictory and the rules).</summary>
+    /// (ChallengeController, ChallengeModeGUI, ChallengeVictory and the rules), each rule in a challenge of the start's
+    /// played as a player plays it: scouts destroyed, RU mined, the race flown, damage dealt; and one lost by doing nothing.</summary>
     public class ChallengeTests : EngineTest
     {
         static ChallengeModeGUI Gui { get { return ChallengeScene.Gui; } }
@@ -41,16 +43,6 @@ namespace Game.Tests
         static bool Finished(string title) { return Gui.challengePopupTitle.text == title; }
 
         const string Won = "CHALLENGE COMPLETE";
-
-        /// <summary>A mission of the given rules; the ChallengeVictory that checks them comes last, as the scene's does.</summary>
-        static void Rules(Transform t, VictoryBase[] victory, params VictoryBase[] defeat)
-        {
-            Kit.Add<ChallengeVictory>("Victory", t, v =>
-            {
-                v.victoryConditions = victory;
-                v.failConditions = defeat;
-            });
-        }
 
         [Fact]
         public void Challenges()
@@ -136,118 +128,108 @@ namespace Game.Tests
 
         const string ChallengeModeGUIFailure = "CHALLENGE FAILED - YOU SUCK";
 
-        [Fact]
-        public void TimerRunsOutBeforeTheResourcesAreGathered()
+        /// <summary>A finger held on the screen over a world point (the camera follows the ship) until the ship is within
+        /// the distance of it, then lifted.</summary>
+        static void FlyTo(Vector3 world, float within)
         {
-            LevelWorld.Challenge("Easy", t =>
+            Transform ship = SetStaticShipObject.shipTransformCache;
+            TouchPhase phase = TouchPhase.Began;
+            for (int i = 0; i < Frames(15f) && Vector3.Distance(ship.position, world) >= within; i++, phase = TouchPhase.Moved)
             {
-                ResourceVictory resources = Kit.Add<ResourceVictory>("Gather", t, r => r.resourceRequired = r.resourceLeft = 5000);
-                TimerDefeat timer = Kit.Add<TimerDefeat>("Timer", t, d => d.timeLimit = d.timeLeft = 5f);
-                Rules(t, new VictoryBase[] { resources }, timer);
-            });
-            Launch();
-            Assert.Contains("remaining", GuiController.report.infoReadOut.text);
-            ShipController.control.gameResources = 3000;
-            EngineHost.Run(Frames(2f));
-            Assert.Equal(2000, Item("Gather").GetComponent<ResourceVictory>().resourceLeft);
-            Assert.Equal("2,000 RU remaining", GuiController.report.infoReadOut.text);
-            Assert.False(Finished(Won) || Finished(ChallengeModeGUIFailure));
-            // the last seconds show on the popup timer
-            Assert.True(Gui.timerPopupMessage.activeSelf);
+                Input.SetTouches(new Touch { fingerId = 0, position = LevelWorld.ScreenPoint(world), phase = phase });
+                EngineHost.Step();
+            }
+            Input.SetTouches(new Touch { fingerId = 0, position = LevelWorld.ScreenPoint(world), phase = TouchPhase.Ended });
+            EngineHost.Step();
+            Assert.True(Vector3.Distance(ship.position, world) < within + 2f, "ship at " + ship.position);
+        }
 
-            Assert.True(EngineHost.RunUntil(() => Finished(ChallengeModeGUIFailure), Frames(3.5f)));
-            Assert.True(ChallengeController.instance.counter > 4.9f);
+        [Fact]
+        public void AMissionIsLostByDoingNothingUntilItsTimeRunsOut()
+        {
+            LevelWorld.Challenge("Easy", null, GameData.ProspectorTag);
+            float limit = ChallengeScene.ProspectorSeconds[0];
+            Launch();
+            Assert.Equal("5,000 RU remaining", GuiController.report.infoReadOut.text);
+
+            // nobody mines: the last seconds show on the popup timer, then the time is out
+            EngineHost.Run(Frames(limit - 3f));
+            Assert.False(Finished(Won) || Finished(ChallengeModeGUIFailure));
+            Assert.True(Gui.timerPopupMessage.activeSelf);
+            Assert.True(EngineHost.RunUntil(() => Finished(ChallengeModeGUIFailure), Frames(4f)));
+            Assert.True(ChallengeController.instance.counter > limit);
+            Assert.False(Mission.completed);
             Assert.Empty(EngineHost.Exceptions);
         }
 
         [Fact]
-        public void GatheringTheResourcesInTimeWins()
+        public void MiningTheFieldFillsTheHoldInTimeAndWinsTheProspectingMission()
         {
-            LevelWorld.Challenge("Easy", t =>
-            {
-                ResourceVictory resources = Kit.Add<ResourceVictory>("Gather", t, r => r.resourceRequired = r.resourceLeft = 5000);
-                TimerDefeat timer = Kit.Add<TimerDefeat>("Timer", t, d => d.timeLimit = d.timeLeft = 60f);
-                DeathDefeat death = Kit.Add<DeathDefeat>("Death", t);
-                Rules(t, new VictoryBase[] { resources }, death, timer);
-            });
+            LevelWorld.Challenge("Easy", null, GameData.ProspectorTag);
             Launch();
-            EngineHost.Run(Frames(1f));
-            Assert.False(Finished(Won));
-            ShipController.control.gameResources = 5000;
-            Assert.True(EngineHost.RunUntil(() => Finished(Won), 3));
+            // the mission's loadout mines and tractors; a finger held on each asteroid of its field in turn
+            for (int mined = 1; !Finished(Won); mined++)
+            {
+                Asteroid rock = CombatWorld.Active<Asteroid>().Where(a => !a.isdead).OrderBy(a => a.transform.position.magnitude).First();
+                Input.SetMousePosition(Camera.main.WorldToScreenPoint(rock.transform.position));
+                Input.PressMouseButton(0);
+                Assert.True(EngineHost.RunUntil(() => rock.isdead, Frames(10f)));
+                Input.ReleaseMouseButton(0);
+                Assert.True(EngineHost.RunUntil(() => ShipController.control.gameResources == mined * ChallengeScene.AsteroidRU, Frames(20f)));
+                EngineHost.Run(3);
+                if (mined == 1) Assert.Equal("2,500 RU remaining", GuiController.report.infoReadOut.text);
+            }
+            Assert.Equal(ChallengeScene.ProspectorRU[0], ShipController.control.gameResources);
+            Assert.Equal(ChallengeScene.ProspectorRU[0], Mission.resourcesGathered);
             Assert.True(Mission.completed);
             Assert.Empty(EngineHost.Exceptions);
         }
 
         [Fact]
-        public void RaceIsWonOnlyThroughItsCheckpointsInOrder()
+        public void TheRaceIsWonByFlyingThroughTheCheckpointToTheFinish()
         {
-            LevelWorld.Challenge("Easy", t =>
-            {
-                Transform checkpoint = Kit.Child(t, "Checkpoint").transform;
-                checkpoint.localPosition = new Vector3(30f, 0f, 0f);
-                Transform finish = Kit.Child(t, "Finish").transform;
-                finish.localPosition = new Vector3(0f, 0f, 40f);
-                GameObject gate = Kit.Child(t, "FinishGate", false);
-                LocationVictory race = Kit.Add<LocationVictory>("Race", t, r =>
-                {
-                    r.finalDestination = finish;
-                    r.checkpoints = new[] { new LocationVictory.RaceCheckpoint { location = checkpoint, distance = 3f, turnOnWhenReached = new[] { gate }, turnOffWhenReached = new GameObject[0] } };
-                });
-                Rules(t, new VictoryBase[] { race }, Kit.Add<DeathDefeat>("Death", t));
-            });
+            LevelWorld.Challenge("Easy", null, GameData.RaceTag);
             Launch();
-            Transform ship = SetStaticShipObject.shipTransformCache;
-            Transform checkpoint = Item("Checkpoint"), finish = Item("Finish");
-            GameObject gate = Item("FinishGate").gameObject;
             Assert.Equal("1 checkpoints remain", GuiController.report.infoReadOut.text);
+            GameObject checkpointBeacon = Item("Checkpoint").Find("Beacon").gameObject, finishBeacon = Item("Finish").Find("Beacon").gameObject;
 
             // straight to the finish: not won, the checkpoint comes first
-            ship.position = finish.position;
+            FlyTo(ChallengeScene.RaceFinish, 4f);
             EngineHost.Run(5);
             Assert.False(Finished(Won));
-            Assert.False(gate.activeSelf);
+            Assert.False(finishBeacon.activeSelf);
 
-            ship.position = checkpoint.position + new Vector3(1f, 0f, 0f);
-            EngineHost.Run(2);
-            Assert.True(gate.activeSelf);
+            // through the checkpoint: its beacon out, the finish's lit
+            FlyTo(ChallengeScene.RaceCheckpoint, 2f);
             Assert.Equal("0 checkpoints remain", GuiController.report.infoReadOut.text);
+            Assert.False(checkpointBeacon.activeSelf);
+            Assert.True(finishBeacon.activeSelf);
             Assert.False(Finished(Won));
-            ship.position = finish.position + new Vector3(0f, 0f, 5f);
+
+            FlyTo(ChallengeScene.RaceFinish, 5f);
             Assert.True(EngineHost.RunUntil(() => Finished(Won), 3));
+            Assert.True(ChallengeController.instance.counter < ChallengeScene.RaceSeconds[0]);
+            Assert.True(Mission.distanceTravelled > 0f);
             Assert.Empty(EngineHost.Exceptions);
         }
 
         [Fact]
-        public void DamageDealtToEnemiesCountsTowardsADamageVictory()
+        public void DamageDealtToTheCapitalShipWinsTheDemolitionMission()
         {
-            DummyTarget target = null;
-            LevelWorld.Challenge("Easy", t =>
-            {
-                DamageVictory damage = Kit.Add<DamageVictory>("Damage", t, d =>
-                {
-                    d.damageRequired = d.damageLeft = 300;
-                    d.guiTemplate = "Deal {[AMOUNT]} damage to {[TYPE]}";
-                    d.guiKillName = "the target";
-                    d.guiFinished = "Done";
-                });
-                Rules(t, new VictoryBase[] { damage }, Kit.Add<DeathDefeat>("Death", t));
-            });
+            LevelWorld.Challenge("Easy", null, GameData.DemolitionTag);
             Launch();
-            // a hulk far from the ship's guns: only this test's hits count
-            GameObject prefab = (GameObject)Resources.Load("Enemy/" + EnemyTypes.ScoutShip, typeof(GameObject));
-            target = Object.Instantiate(prefab).GetComponent<DummyTarget>();
-            target.transform.position = new Vector3(300f, 0f, 300f);
-            target.ignoreMovementAI = true;
-            EngineHost.Run(2);
-            Assert.Equal("Deal 300 damage to the target", GuiController.report.infoReadOut.text);
+            // the capital ship comes out of the guns' range, as do its turrets' shots: no damage either way
+            EngineHost.Run(Frames(3f));
+            CapitalShip capital = CombatWorld.Active<CapitalShip>().Single();
+            float shield = ShipController.control.gameShield;
+            Assert.Equal(0, Mission.damageDealt);
+            Assert.Equal("Deal 1,500 damage to the capital ship and its escort", GuiController.report.infoReadOut.text);
 
-            target.DoDamage(null, 200f, BaseProjectile.DamageType.Heavy);
-            EngineHost.Run(2);
-            Assert.Equal(200, Mission.damageDealt);
-            Assert.False(Finished(Won));
-            target.DoDamage(null, 150f, BaseProjectile.DamageType.Heavy);
-            Assert.True(EngineHost.RunUntil(() => Finished(Won), 3));
+            // closing in: its turrets fire on the ship, the ship's guns on it, every hit counted
+            FlyTo(capital.transform.position, 13f);
+            Assert.True(EngineHost.RunUntil(() => Mission.damageDealt > 0 && ShipController.control.gameShield < shield, Frames(5f)));
+            Assert.True(EngineHost.RunUntil(() => Finished(Won), Frames(30f)));
+            Assert.True(Mission.damageDealt >= ChallengeScene.DemolitionDamage[0]);
             Assert.Empty(EngineHost.Exceptions);
         }
     }

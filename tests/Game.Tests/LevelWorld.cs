@@ -38,21 +38,21 @@ namespace Game.Tests
             NewGame(GameData.EndlessTag);
         }
 
-        /// <summary>Start-up (or the player's next visit, when already up), then the first challenge's mission, entered as
-        /// the main menu's challenge panel enters it (ChallengeController's tags, ShipController.customLevel "challenge",
-        /// then NewGame of the challenge level); mission, when given, makes the mission's items (the prefab
-        /// Resources "Challenge/&lt;challenge&gt;^&lt;mission&gt;") in place of the scene's own.</summary>
-        public static void Challenge(string missionTag, Action<Transform> mission = null)
+        /// <summary>Start-up (or the player's next visit, when already up), then a challenge's mission (the first
+        /// challenge's unless named), entered as the main menu's challenge panel enters it (ChallengeController's tags,
+        /// ShipController.customLevel "challenge", then NewGame of the challenge level); mission, when given, makes the
+        /// mission's items (the prefab Resources "Challenge/&lt;challenge&gt;^&lt;mission&gt;") in place of the scene's own.</summary>
+        public static void Challenge(string missionTag, Action<Transform> mission = null, string challengeTag = GameData.ChallengeOneTag)
         {
             if (ShipController.control == null) Startup();
             if (mission != null)
-                Kit.Prefab<ChallengeExtras>("Challenge/" + GameData.ChallengeOneTag + "^" + missionTag, extras =>
+                Kit.Prefab<ChallengeExtras>("Challenge/" + challengeTag + "^" + missionTag, extras =>
                 {
                     extras.itemHolder = Kit.Child(extras.transform, "Items").transform;
                     extras.items = new GameObject[0];
                     mission(extras.transform);
                 });
-            ChallengeController.instance.currentChallengeTag = GameData.ChallengeOneTag;
+            ChallengeController.instance.currentChallengeTag = challengeTag;
             ChallengeController.instance.currentMissionTag = missionTag;
             ShipController.control.customLevel = GameData.ChallengeTag;
             NewGame(GameData.ChallengeTag);
