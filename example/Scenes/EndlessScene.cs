@@ -77,6 +77,7 @@ public static partial class EndlessScene
         level.minimumDistanceResourceMultiplier = 1f;
         level.maximumDistanceResourceMultiplier = 1f;
         AsteroidSpawner = Kit.Add<AsteroidSpawner>("AsteroidSpawner");
+        BuildEnemies();
 
         // the HUD's arrows, on the ship: each points at one of the wave's last enemies
         List<Arrow> arrows = new List<Arrow>();
@@ -182,8 +183,9 @@ public static partial class EndlessScene
         SceneManager.LoadScene(MainMenuSceneName);
     }
 
-    /// <summary>The rocks the asteroid spawner puts in the belt after each wave (LevelController.asteroids).</summary>
-    static GameObject AsteroidPrefab()
+    /// <summary>The rocks the asteroid spawner puts in the belt after each wave (LevelController.asteroids); the
+    /// challenges' asteroid fields are made of them too.</summary>
+    public static GameObject AsteroidPrefab()
     {
         if (asteroidPrefab != null)
             return asteroidPrefab;

@@ -159,20 +159,27 @@ public static partial class LevelScene
     {
         return Add<T>(name, boss, w =>
         {
-            w.priorityCurve = AnimationCurve.Constant(0f, 1f, 0.5f);
-            w.basePriority = 0.1f;
-            w.Range = range;
-            w.firingArc = 90f;
-            w.FireTime = fireTime;
-            w.projectileNeedsInstantiation = shot != null;
-            w.projectileObject = shot;
-            w.projectilesRequired = 6;
-            w.projectilesFiredForward = false;
-            w.movementSpeed = w.rotationSpeed = 1f;
-            w.volumeRangeMin = w.volumeRangeMax = 1f;
-            w.pitchRangeMin = w.pitchRangeMax = 1f;
+            BossWeaponStats(w, shot, fireTime, range);
             setup?.Invoke(w);
         });
+    }
+
+    /// <summary>What every boss weapon holds: in reach within range and a 90 degree arc, fireTime between shots, its
+    /// projectile (none: the weapon makes its own) copied as it fires.</summary>
+    public static void BossWeaponStats(BossWeapon w, GameObject shot, float fireTime, float range)
+    {
+        w.priorityCurve = AnimationCurve.Constant(0f, 1f, 0.5f);
+        w.basePriority = 0.1f;
+        w.Range = range;
+        w.firingArc = 90f;
+        w.FireTime = fireTime;
+        w.projectileNeedsInstantiation = shot != null;
+        w.projectileObject = shot;
+        w.projectilesRequired = 6;
+        w.projectilesFiredForward = false;
+        w.movementSpeed = w.rotationSpeed = 1f;
+        w.volumeRangeMin = w.volumeRangeMax = 1f;
+        w.pitchRangeMin = w.pitchRangeMax = 1f;
     }
 
     /// <summary>A boss's projectile (a prefab its weapon copies): a trigger that hurts the player's ship it touches.</summary>

@@ -17,12 +17,7 @@ namespace Game.Tests
         /// <summary>A boss weapon firing BossProjectiles at the player: fireTime between shots, clip shots then a reload.</summary>
         static BossBasicWeapon Weapon(Transform boss, string name, float fireTime, int clip, float reload, int damage)
         {
-            GameObject shot = LevelScene.BossShot<BossProjectile>(name + "Shot", damage, 15f);
-            return LevelScene.BossGun<BossBasicWeapon>(boss, name, shot, fireTime, 30f, w =>
-            {
-                w.clipAmount = clip;
-                w.clipReloadTime = reload;
-            });
+            return Prefabs.BossGun<BossBasicWeapon>(boss, name, fireTime, clip, reload, damage);
         }
 
         /// <summary>Level one with the intro told and Yama, made as the boss level makes him, 18 units ahead of the
