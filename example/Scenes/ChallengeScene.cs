@@ -96,6 +96,8 @@ public static partial class ChallengeScene
         panel.challengeGui = g;
         ClipEndEvent intro = g.challengeModeGUI.AddComponent<ClipEndEvent>();
         intro.method = "ActivateButtons";
+        // the card leaves with its exit clip once the mission starts
+        Kit.ExitClip(g.challengeModeGUI);
         LaunchButton = Press(g.launchChallengeButton, g.StartChallenge);
 
         // the messages over the level

@@ -1,7 +1,9 @@
 // The events at the end of the screens' clips, as the scenes' animations hold them (ClipEndEvent stands for each): a
 // panel's exit clip, played when its script sets the Animator's "Exit" trigger, switches the panel off (the hub's panels,
-// the store, the lootbox screen and its popups, the endless screens); the lootbox's opening clip ends in
-// LootboxGUIPopupOpenBox.AnimationFinished, which shows the opened box.
+// the store, the lootbox screen and its popups, the endless screens, the game modes' popups, the leaderboard and its
+// popups, the challenge's card, the death screen's nanocore shop, the HUD's warning notice); the lootbox's opening clip
+// ends in LootboxGUIPopupOpenBox.AnimationFinished, which shows the opened box; the HUD's award notices show for their
+// clip's length, then switch themselves off.
 using UnityEngine;
 
 public static partial class MothershipScene
@@ -43,5 +45,36 @@ public static partial class EndlessScene
     {
         foreach (GameObject panel in new[] { gui.waveScreen, gui.deathScreen, gui.screenshotScreen, gui.dsNanocoreShopPopup })
             Kit.ExitClip(panel);
+    }
+}
+
+public static partial class MainMenuScene
+{
+    /// <summary>The exit clips of the game modes' popups (the endless cash-out, multiplier, boost and nanocore panels) and
+    /// of the leaderboard panel and its popups.</summary>
+    static void ExitClips()
+    {
+        foreach (GameModeGUIController mode in new[] { Campaign, Endless, Challenges })
+            foreach (GameObject panel in new[] { mode.endlessCashoutScreen, mode.multiplierPanel, mode.boostPanel, mode.buyNanocoresPanel })
+                Kit.ExitClip(panel);
+        foreach (GameObject panel in new[] { Leaderboard.mainPanel, Leaderboard.leaderboardInfoPopup, Leaderboard.playerDetailsPopup })
+            Kit.ExitClip(panel);
+    }
+}
+
+public static partial class LevelScene
+{
+    /// <summary>The HUD's clips: the death screen's nanocore shop and the warning notice leave with their exit clips; an
+    /// award notice shows for its clip, then switches itself off.</summary>
+    static void ExitClips(DeathScreenGUI death, LootboxAwardGUIEnabler awards)
+    {
+        Kit.ExitClip(death.nanocoreShopPopup);
+        Kit.ExitClip(awards.warningNotice);
+        foreach (GameObject notice in new[] { awards.lootboxAwardGUI, awards.nanocoreAwardGUI, awards.championsGUI, awards.huntersGUI,
+            awards.objectiveMet, awards.boostReady, awards.cosmeticAcquired })
+        {
+            notice.AddComponent<AnimationDisable>();
+            Kit.ClipEnd(notice, "DisableAfterAnimation").clipLength = 3f;
+        }
     }
 }

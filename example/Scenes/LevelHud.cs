@@ -67,6 +67,7 @@ public static partial class LevelScene
             a.boostPointsText.text = "Watch a video: +<points> points";
             a.cosmeticText.text = "*type* acquired: *name*";
         });
+        ExitClips(screen, AwardNotices);
 
         LicenceReadout = Add<DebugLicense>("DebugLicense", g.transform);
         AddFiftyThousandButton = StartupScene.Button(g.transform, "AddFiftyThousandButton", g.AddFiftyThousandResourcesToLevelController);

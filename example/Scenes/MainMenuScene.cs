@@ -91,6 +91,7 @@ public static partial class MainMenuScene
         Endless.otherPanels = new[] { Campaign, Challenges };
         Challenges.otherPanels = new[] { Campaign, Endless };
         Leaderboard = BuildLeaderboard(root);
+        ExitClips();
 
         Options = Kit.Add<GUIOptionsScreen>("OptionsScreen", root, SetupOptions);
         Options.gameObject.SetActive(false);

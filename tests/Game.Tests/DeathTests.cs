@@ -113,6 +113,10 @@ namespace Game.Tests
             Assert.True(EventSystem.Click(LevelScene.BuyOneNanocoreButton.gameObject));
             EngineHost.Step();
             Assert.Equal(0, LootboxController.instance.RespawnCores);
+            // closed, the shop leaves with its exit clip
+            Assert.True(EventSystem.Click(LevelScene.CloseNanocoreShopButton.gameObject));
+            EngineHost.Run(Frames(0.6f));
+            Assert.False(Screen.nanocoreShopPopup.activeSelf);
 
             // paid: the core arrives, the count shows it, and it brings the ship back
             GooglePlayBilling.AnswerPaid("onenanocore");

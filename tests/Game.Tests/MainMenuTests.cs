@@ -113,6 +113,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheBackKeyClosesTheLeaderboardsPopupThenThePanel()
+        {
+            StartupScene.LeaderboardBaseUrl = server.BaseUrl;
+            LevelWorld.MainMenu();
+            LeaderboardPanelManager board = MainMenuScene.Leaderboard;
+            Assert.True(EventSystem.Click(MainMenuScene.LeaderboardButton.gameObject));
+            board.OpenLeaderboardInfoPopup();
+            EngineHost.Step();
+            // each press closes the top one, which leaves with its exit clip
+            foreach (GameObject panel in new[] { board.leaderboardInfoPopup, board.mainPanel })
+            {
+                Assert.True(panel.activeSelf);
+                Input.PressKey(KeyCode.Escape);
+                EngineHost.Step();
+                Input.ReleaseKey(KeyCode.Escape);
+                EngineHost.Run(Frames(0.6f));
+                Assert.False(panel.activeSelf);
+            }
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
         public void NewsKindFollowsTheFirstRunAndTheHackerThreshold()
         {
             (long resources, bool levelTwoLocked, string expected)[] cases =
