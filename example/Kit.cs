@@ -72,6 +72,27 @@ public static class Kit
                 button.gameObject.AddComponent<ButtonPressSound>();
     }
 
+    /// <summary>Parts a script's fields hold, moved under the object they belong to in the scene's hierarchy.</summary>
+    public static void Parent(Transform parent, params Component[] parts)
+    {
+        foreach (Component part in parts)
+            part.transform.SetParent(parent, false);
+    }
+
+    public static void Parent(Transform parent, params GameObject[] parts)
+    {
+        foreach (GameObject part in parts)
+            part.transform.SetParent(parent, false);
+    }
+
+    /// <summary>A button on the object, calling action when pressed.</summary>
+    public static Button Press(GameObject go, UnityEngine.Events.UnityAction action)
+    {
+        Button button = go.AddComponent<Button>();
+        button.onClick.AddListener(action);
+        return button;
+    }
+
     /// <summary>Fills each unset serialized reference of a script to an engine part with a child object holding it.</summary>
     public static void Fill(Component component)
     {

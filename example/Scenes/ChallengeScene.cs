@@ -19,7 +19,6 @@
 // (retry or exit). Reward and exit return to the main menu.
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -82,10 +81,10 @@ public static partial class ChallengeScene
     {
         // the mission's card: shown by ChallengeController when the level loads; its intro's end starts loading the mission
         Transform card = g.challengeModeGUI.transform;
-        Parent(card, g.challengeName, g.challengeDescription, g.missionIcon, g.missionType, g.missionScore, g.missionRules,
+        Kit.Parent(card, g.challengeName, g.challengeDescription, g.missionIcon, g.missionType, g.missionScore, g.missionRules,
             g.missionReward, g.missionAttempts, g.missionStatus, g.missionLoadoutHardpointHolder, g.missionLoadoutDroneHolder,
             g.missionLoadoutSubsystemHolder);
-        Parent(card, g.loader, g.launchChallengeButton);
+        Kit.Parent(card, g.loader, g.launchChallengeButton);
         g.missionType.text = "{[TYPE]} - {[MODE]}";
         g.missionScore.text = "Best score: {[SCORE]}";
         g.missionAttempts.text = "Attempt {[AMOUNT]}";
@@ -98,7 +97,7 @@ public static partial class ChallengeScene
         intro.method = "ActivateButtons";
         // the card leaves with its exit clip once the mission starts
         Kit.ExitClip(g.challengeModeGUI);
-        LaunchButton = Press(g.launchChallengeButton, g.StartChallenge);
+        LaunchButton = Kit.Press(g.launchChallengeButton, g.StartChallenge);
 
         // the messages over the level
         g.challengeCompleteIcon.transform.SetParent(g.challengeCompleteMessage.transform, false);
@@ -106,18 +105,18 @@ public static partial class ChallengeScene
 
         // the end popup: the score and stats, the reward (won) or a hint (lost)
         Transform popup = g.challengeCompletePopup.transform;
-        Parent(popup, g.scorePart, g.statsPart, g.rewardBlock, g.challengeAttemptsBlock, g.hintBlock, g.exitButton, g.rewardButton, g.retryButton);
-        Parent(g.scorePart.transform, g.challengePopupScore, g.challengePopupPBScore);
-        Parent(g.statsPart.transform, g.challengeStatHolder);
-        Parent(g.rewardBlock.transform, g.challengeReward);
-        Parent(g.challengeAttemptsBlock.transform, g.challengeAttemptsText, g.challengeStatusText);
-        Parent(g.hintBlock.transform, g.hintText);
-        Parent(popup, g.challengePopupTitle, g.challengeTitle);
+        Kit.Parent(popup, g.scorePart, g.statsPart, g.rewardBlock, g.challengeAttemptsBlock, g.hintBlock, g.exitButton, g.rewardButton, g.retryButton);
+        Kit.Parent(g.scorePart.transform, g.challengePopupScore, g.challengePopupPBScore);
+        Kit.Parent(g.statsPart.transform, g.challengeStatHolder);
+        Kit.Parent(g.rewardBlock.transform, g.challengeReward);
+        Kit.Parent(g.challengeAttemptsBlock.transform, g.challengeAttemptsText, g.challengeStatusText);
+        Kit.Parent(g.hintBlock.transform, g.hintText);
+        Kit.Parent(popup, g.challengePopupTitle, g.challengeTitle);
         g.hintText.text = "Hint: {[HINT]}";
         g.challengeStatItemPrefab = Kit.Prefab<ChallengeStatItem>("ChallengeStatItem").gameObject;
-        RewardButton = Press(g.rewardButton, ReturnToMenu);
-        ExitButton = Press(g.exitButton, ReturnToMenu);
-        RetryButton = Press(g.retryButton, g.RetryChallenge);
+        RewardButton = Kit.Press(g.rewardButton, ReturnToMenu);
+        ExitButton = Kit.Press(g.exitButton, ReturnToMenu);
+        RetryButton = Kit.Press(g.retryButton, g.RetryChallenge);
     }
 
     /// <summary>Out of the challenge to the main menu: the mission stops counting; the ship is the player's again (it flew the
@@ -157,26 +156,5 @@ public static partial class ChallengeScene
             Spawner(t, "Scouts", EnemyTypes.ScoutShip, scouts, new Vector3(12f, 0f, 8f), true, kills);
             return kills;
         });
-    }
-
-    // ---- building blocks ----
-
-    static void Parent(Transform parent, params Component[] parts)
-    {
-        foreach (Component part in parts)
-            part.transform.SetParent(parent, false);
-    }
-
-    static void Parent(Transform parent, params GameObject[] parts)
-    {
-        foreach (GameObject part in parts)
-            part.transform.SetParent(parent, false);
-    }
-
-    static Button Press(GameObject go, UnityAction action)
-    {
-        Button button = go.AddComponent<Button>();
-        button.onClick.AddListener(action);
-        return button;
     }
 }

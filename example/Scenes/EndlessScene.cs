@@ -12,7 +12,6 @@
 // screen (retry, respawn with a nanocore, or cash out). Back out and continue return to the main menu.
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -103,10 +102,10 @@ public static partial class EndlessScene
     {
         // the wave screen: the next wave's reward, time and enemies; the start button lets time run
         Transform wave = g.waveScreen.transform;
-        Parent(wave, g.wsTitle, g.wsPBWaves, g.wsPBRU, g.wsPBLB, g.wsScoreBadge, g.wsScoreTitle, g.wsScoreDesc, g.wsWaveRewardRU,
+        Kit.Parent(wave, g.wsTitle, g.wsPBWaves, g.wsPBRU, g.wsPBLB, g.wsScoreBadge, g.wsScoreTitle, g.wsScoreDesc, g.wsWaveRewardRU,
             g.wsWaveRewardRoids, g.wsWaveRewardTotal, g.wsCurrentReward, g.wsNextWaveNumber, g.wsNextWaveRU, g.wsNextWaveLB,
             g.wsNextWaveTime, g.wsNextWaveListScroller);
-        Parent(wave, g.wsStartEndlessInfo, g.wsEndWaveInfo, g.wsCashOutButton, g.wsBackOutButton, g.wsCurrentRewardContainer,
+        Kit.Parent(wave, g.wsStartEndlessInfo, g.wsEndWaveInfo, g.wsCashOutButton, g.wsBackOutButton, g.wsCurrentRewardContainer,
             g.wsNextWaveList, g.wsLoadingAnimation);
         Show(g.wsNextWaveList);
         g.wsCurrentReward.transform.SetParent(g.wsCurrentRewardContainer.transform, false);
@@ -123,15 +122,15 @@ public static partial class EndlessScene
             item.over6000Colour = new Color(0.5f, 0f, 0.5f);
         }).gameObject;
         StartWaveButton = StartupScene.Button(wave, "StartWaveButton", g.StartWave);
-        CashOutButton = Press(g.wsCashOutButton, g.CashOutFromWaveStart);
-        BackOutButton = Press(g.wsBackOutButton, ReturnToMenu);
+        CashOutButton = Kit.Press(g.wsCashOutButton, g.CashOutFromWaveStart);
+        BackOutButton = Kit.Press(g.wsBackOutButton, ReturnToMenu);
 
         // the death screen: the wave failed (time out or the ship lost)
         Transform death = g.deathScreen.transform;
-        Parent(death, g.dsTitle, g.dsScore, g.dsCurrentRewardRU, g.dsCurrentRewardLB, g.dsThisWaveRewardRU, g.dsThisWaveRewardLB,
+        Kit.Parent(death, g.dsTitle, g.dsScore, g.dsCurrentRewardRU, g.dsCurrentRewardLB, g.dsThisWaveRewardRU, g.dsThisWaveRewardLB,
             g.dsNextWaveRewardRU, g.dsNextWaveRewardLB, g.dsRetryFeePercent, g.dsRetryFeeRU, g.dsNanocoresRemaining, g.dsDeathFeePercent,
             g.dsDeathFeeRU, g.dsCashOutReward);
-        Parent(death, g.dsRetryCol, g.dsRetryNopeCol, g.dsRespawnCol, g.dsRespawnNopeCol, g.dsNanocoreShopPopup);
+        Kit.Parent(death, g.dsRetryCol, g.dsRetryNopeCol, g.dsRespawnCol, g.dsRespawnNopeCol, g.dsNanocoreShopPopup);
         Show(g.dsRetryCol, g.dsRespawnCol);
         g.dsRespawnButton.transform.SetParent(g.dsRespawnCol.transform, false);
         g.dsScore.text = "Score: *currentscore*";
@@ -151,8 +150,8 @@ public static partial class EndlessScene
 
         // the cash-out screen: what the run paid; continue goes back to the menu
         Transform cashout = g.cashoutScreen.transform;
-        Parent(cashout, g.csWaves, g.csReward);
-        Parent(cashout, g.csFeeContainer);
+        Kit.Parent(cashout, g.csWaves, g.csReward);
+        Kit.Parent(cashout, g.csFeeContainer);
         g.csFee.transform.SetParent(g.csFeeContainer.transform, false);
         Show(g.csFeeContainer);
         g.csWaves.text = "*waves* waves, score *score*";
@@ -164,14 +163,14 @@ public static partial class EndlessScene
 
         // screenshot mode: the GUI fades away, the screenshot buttons stay
         Transform shot = g.screenshotScreen.transform;
-        Parent(shot, g.screenshotReadout);
-        Parent(shot, g.disableScreenshotButton, g.bottomScreenshotButtons);
-        Parent(wave, g.enableScreenshotButton);
+        Kit.Parent(shot, g.screenshotReadout);
+        Kit.Parent(shot, g.disableScreenshotButton, g.bottomScreenshotButtons);
+        Kit.Parent(wave, g.enableScreenshotButton);
         g.saveScreenshotButton.transform.SetParent(g.bottomScreenshotButtons.transform, false);
         Show(g.enableScreenshotButton, g.disableScreenshotButton, g.bottomScreenshotButtons);
-        Press(g.enableScreenshotButton, g.EnableScreenshotMode);
-        Press(g.disableScreenshotButton, g.DisableScreenshotMode);
-        Press(g.saveScreenshotButton, g.TakeScreenshot);
+        Kit.Press(g.enableScreenshotButton, g.EnableScreenshotMode);
+        Kit.Press(g.disableScreenshotButton, g.DisableScreenshotMode);
+        Kit.Press(g.saveScreenshotButton, g.TakeScreenshot);
     }
 
     /// <summary>Back to the main menu (its endless panel cashes out a run left unpaid), out of the mode (the menu's level
@@ -204,28 +203,9 @@ public static partial class EndlessScene
         return asteroidPrefab;
     }
 
-    static void Parent(Transform parent, params Component[] parts)
-    {
-        foreach (Component part in parts)
-            part.transform.SetParent(parent, false);
-    }
-
-    static void Parent(Transform parent, params GameObject[] parts)
-    {
-        foreach (GameObject part in parts)
-            part.transform.SetParent(parent, false);
-    }
-
     static void Show(params GameObject[] parts)
     {
         foreach (GameObject part in parts)
             part.SetActive(true);
-    }
-
-    static Button Press(GameObject go, UnityAction action)
-    {
-        Button button = go.AddComponent<Button>();
-        button.onClick.AddListener(action);
-        return button;
     }
 }
