@@ -12,44 +12,14 @@ namespace Game.Tests
     {
         const float DroneDamage = 30f;
 
-        /// <summary>The scene's prefab for the mining drone weapon ("Weapon/MiningDrone1"): the turret on the
-        /// hardpoint and the drone it launches, a body that flies (DroneMovement) carrying the mining drone.</summary>
+        /// <summary>The start's prefab for the mining drone weapon ("Weapon/MiningDrone1": the turret on the hardpoint and the
+        /// drone it launches), its drone's energy and drain set.</summary>
         static void MiningDronePrefab(float energy, float drainPerSecond)
         {
-            GameObject body = EngineHost.CreatePrefab("MiningDrone");
-            Rigidbody rb = body.AddComponent<Rigidbody>();
-            rb.useGravity = false;
-            rb.mass = 1f;
-            rb.drag = 2f;
-            rb.constraints = RigidbodyConstraints.FreezePositionY | RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
-            DroneMovement movement = body.AddComponent<DroneMovement>();
-            movement.speed = 4f;
-            movement.turningSpeed = 5f;
-            movement.slowdownDistance = 1f;
-            movement.movementEffectTag = string.Empty;
-            GameObject miner = Kit.Child(body.transform, "Miner");
-            MiningDrone drone = miner.AddComponent<MiningDrone>();
+            GameObject prefab = (GameObject)Resources.Load("Weapon/" + WeaponType.MiningDrone1, typeof(GameObject));
+            MiningDrone drone = prefab.GetComponent<MiningDroneTurret>().drone.GetComponentInChildren<MiningDrone>(true);
             drone.Energy = energy;
             drone.EnergyDrainPerSecond = drainPerSecond;
-            drone.EnergyPercentRechargePerSecond = 0.5f;
-            drone.dockRange = 2f;
-            drone.shipMaximumOperationDistance = 30f;
-            drone.shipReturnDistanceReactivation = 5f;
-            drone.detectionRange = 15f;
-            drone.Range = 6f;
-            // MiningDrone caps the cosine at 0.99: no aim is closer than 8.1 degrees
-            drone.activationAngle = 15f;
-            drone.roidLayer = 1 << Prefabs.AsteroidsLayer;
-            drone.audioTime = 0.5f;
-            drone.startWidth = drone.endWidth = 0.1f;
-            Kit.Fill(drone);
-
-            Kit.Prefab<MiningDroneTurret>("Weapon/" + WeaponType.MiningDrone1, t =>
-            {
-                t.weaponType = WeaponType.MiningDrone1;
-                t.turretDamage = DroneDamage;
-                t.drone = body;
-            });
         }
 
         static void StartWithMiningDrone(float energy = 100f, float drainPerSecond = 1f)
