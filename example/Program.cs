@@ -97,7 +97,7 @@ public static class Program
         // the enemies come; the turrets fight them; tap the story through until the level is complete
         Until(() =>
         {
-            if (StoryController.controller.BusyWithStory() && Time.frameCount % 20 == 0) TapAt(Vector3.zero, 2);
+            TapThroughStory();
             return LevelScene.ReturnToBase != null && LevelScene.ReturnToBase.gameObject.activeInHierarchy;
         }, budget);
         Say("enemies killed " + ShipController.control.enemiesKilled + ", cargo " + ShipController.control.gameCargo
@@ -127,14 +127,14 @@ public static class Program
             string name = boss.name;
             Until(() =>
             {
-                if (StoryController.controller.BusyWithStory() && Time.frameCount % 20 == 0) TapAt(Vector3.zero, 2);
+                TapThroughStory();
                 return boss == null || boss.isDead;
             }, budget);
             Say(name + " destroyed; ship hull " + ShipController.control.gameHealth.ToString("F0") + ", shield " + ShipController.control.gameShield.ToString("F0"));
         }
         Until(() =>
         {
-            if (StoryController.controller.BusyWithStory() && Time.frameCount % 20 == 0) TapAt(Vector3.zero, 2);
+            TapThroughStory();
             return LevelScene.ReturnToBase.gameObject.activeInHierarchy;
         }, budget);
         Say("level finished: " + ShipController.control.FindLevelDataByTag(GameData.LevelTwoTag).finishedLevel);
@@ -158,6 +158,12 @@ public static class Program
             HoldOn(ship + Vector3.ClampMagnitude(LevelScene.Dock.transform.position - ship, 8f), 20);
         }
         Say("docked: the hold's " + hold + " RU unloaded, RU " + ru + " -> " + ShipController.control.Resources);
+    }
+
+    // while the dialogue tells its story, a tap now and then turns its pages
+    static void TapThroughStory()
+    {
+        if (StoryController.controller.BusyWithStory() && Time.frameCount % 20 == 0) TapAt(Vector3.zero, 2);
     }
 
     static void Say(string line) { Debug.Log("[start] " + line); }
