@@ -4,7 +4,8 @@
 // taps through the game as a person would: quality, main menu, mothership, the first level (mining,
 // a subsystem, combat, dialogue, docking), back to the mothership, the warp to the second sector bought,
 // the second level (its bosses), back again. On the same data folder again, it returns from the level it is at.
-// Usage: dotnet run --project example [-- --frames N]   (N bounds the frames run; default 4500)
+// Usage: dotnet run --project example [-- --frames N] [--development]
+//   (N bounds the frames run; default 4500. --development: a development build, Debug.isDebugBuild, with the debug tools)
 using System;
 using System.Linq;
 using Starlost.Server;
@@ -21,6 +22,7 @@ public static class Program
         budget = 4500;
         for (int i = 0; i + 1 < args.Length; i++)
             if (args[i] == "--frames") budget = int.Parse(args[i + 1]);
+        EngineHost.DevelopmentBuild = args.Contains("--development");
 
         using (StarlostServer server = new StarlostServer())
         {

@@ -4,13 +4,14 @@
 // holds the group's fire or lets it go, FiregroupButton.Activate), the on-screen joystick MovementControl steers by
 // in the joystick scheme, the death screen's way back to the mothership (ShipController.ReturnToMenu(false)) and its
 // nanocore shop (DeathShopGUI, buying through DeathScreenGUI.BuyNanocore), the pause menu's resume button, the award
-// notices (LootboxAwardGUIEnabler), the licence readout (DebugLicense) and the debug button that adds 50,000 RU to
-// the level's collected resources.
+// notices (LootboxAwardGUIEnabler); in a development build only (Debug.isDebugBuild), the licence readout (DebugLicense)
+// and the debug button that adds 50,000 RU to the level's collected resources.
 //
-// The debug tools (src/60_Assembly-CSharp-firstpass), on keys the game's own controls leave free (they use Escape,
-// Space, 1-4, the arrows and WASD): F1 hides and shows the HUD (HudTurnOn; hiding it also turns on the resource
-// field, SpawnSomeResources), F2 launches the scout wave (WaveLauncher), F3 swaps the ship's loadout
-// (WeaponSwapInGame). SlowMoController (0-9) and CameraPullUp (Space) have their keys in their code. FPSCounter.
+// The debug tools, in a development build only (src/60_Assembly-CSharp-firstpass and the loadout swap), on keys the
+// game's own controls leave free (they use Escape, Space, 1-4, the arrows and WASD): F1 hides and shows the HUD
+// (HudTurnOn; hiding it also turns on the resource field, SpawnSomeResources), F2 launches the scout wave
+// (WaveLauncher), F3 swaps the ship's loadout (WeaponSwapInGame). SlowMoController (0-9) and CameraPullUp (Space)
+// have their keys in their code. FPSCounter.
 using CnControls;
 using Pathfinding;
 using UnityEngine;
@@ -69,6 +70,7 @@ public static partial class LevelScene
         });
         ExitClips(screen, AwardNotices);
 
+        if (!Debug.isDebugBuild) return;
         LicenceReadout = Add<DebugLicense>("DebugLicense", g.transform);
         AddFiftyThousandButton = StartupScene.Button(g.transform, "AddFiftyThousandButton", g.AddFiftyThousandResourcesToLevelController);
     }

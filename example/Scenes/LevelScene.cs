@@ -138,7 +138,7 @@ public static partial class LevelScene
         BuildSubsystems(combat);
         ArmSubsystems(combat);
         BuildCamera();
-        BuildDebugTools();
+        if (Debug.isDebugBuild) BuildDebugTools();
         BuildLevel(combat);
         SubsystemBar = BuildSubsystemBar();
 

@@ -5,9 +5,12 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>Job 24: the level's debug tools, each on its key, the FPS counter and the HUD's cheat button.</summary>
+    /// <summary>Job 24: the level's debug tools in a development build, each on its key, the FPS counter and the HUD's
+    /// cheat button; none of them in a player's build.</summary>
     public class DebugToolTests : EngineTest
     {
+        public DebugToolTests() { EngineHost.DevelopmentBuild = true; }
+
         static void Fly() { LevelWorld.EnterLevel(null, "introTold"); }
 
         /// <summary>The key down for one frame, then up.</summary>
@@ -112,6 +115,18 @@ namespace Game.Tests
             EngineHost.Step();
             Assert.Equal("Adfree bool: False, haslicense bool: False", LevelScene.LicenceReadout.text.text);
             Assert.False(ShipController.control.hasLicense);
+        }
+
+        [Fact]
+        public void APlayersBuildHoldsNoDebugTools()
+        {
+            EngineHost.DevelopmentBuild = false;
+            Fly();
+            Assert.Null(Object.FindObjectOfType<CameraPullUp>());
+            Assert.Null(Object.FindObjectOfType<SlowMoController>());
+            Assert.Null(Object.FindObjectOfType<WeaponSwapInGame>());
+            Assert.Null(Object.FindObjectOfType<DebugLicense>());
+            Assert.Null(GuiController.report.transform.Find("AddFiftyThousandButton"));
         }
 
         [Fact]

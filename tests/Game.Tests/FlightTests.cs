@@ -147,6 +147,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheKeyboardSchemesSpaceDashesAndDoesNothingElse()
+        {
+            LevelWorld.EnterLevel(() => ShipController.control.controlscheme = ControlScheme.KeyboardMouse, "introTold");
+            Assert.True(EngineHost.RunUntil(() => ShipController.control.dashCharges == 1, Frames(ShipController.control.ShipDashRechargeTime() + 0.5f)));
+
+            Input.SetAxis("Horizontal", 1f);
+            Input.PressKey(KeyCode.Space);
+            EngineHost.Step();
+            Input.ReleaseKey(KeyCode.Space);
+            EngineHost.Run(2);
+
+            Assert.True(ShipBody.velocity.x > 20f, "velocity " + ShipBody.velocity);
+            EngineHost.Run(Frames(1f));
+            Assert.Equal(1f, Time.timeScale);
+            Assert.True(GuiController.report.gameObject.activeSelf);
+            Assert.True(Object.FindObjectOfType<CameraFollow>().enabled);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
         public void FuelBurnsEverySecondAndAnEmptyTankSlowsTheShipAndStopsTheRecharge()
         {
             Fly();

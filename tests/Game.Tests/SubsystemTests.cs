@@ -142,6 +142,7 @@ namespace Game.Tests
             EngineHost.Step();
             Assert.Equal(max, ShipController.control.gameHealth);
             Assert.False(ButtonAt(SubSystemLocation.Location1).interactable);
+            Assert.Equal(1f, Time.timeScale);
             Assert.Empty(EngineHost.Exceptions);
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Application: the data folder comes from a setting
-// (environment variable UNITY_PERSISTENT_DATA_PATH, or EngineHost.DataPath).
+// (environment variable UNITY_PERSISTENT_DATA_PATH, or EngineHost.DataPath) and, as Unity's, exists whenever it is read.
 using System;
 using System.IO;
 
@@ -16,7 +16,7 @@ namespace UnityEngine
 
         public delegate void AdvertisingIdentifierCallback(string advertisingId, bool trackingEnabled, string errorMsg);
 
-        public static string persistentDataPath { get { return dataFolder; } }
+        public static string persistentDataPath { get { Directory.CreateDirectory(dataFolder); return dataFolder; } }
         public static string dataPath { get { return dataFolder; } }
         public static string temporaryCachePath { get { return Path.GetTempPath(); } }
         public static string version { get; set; } = "1.0";

@@ -12,7 +12,8 @@ namespace UnityEngine
         public static readonly List<string> Lines = new List<string>();
         /// <summary>When false the log is kept but not printed.</summary>
         public static bool Print = true;
-        public static bool isDebugBuild { get { return true; } }
+        /// <summary>True in a development build only (EngineHost.DevelopmentBuild).</summary>
+        public static bool isDebugBuild { get { return EngineHost.DevelopmentBuild; } }
 
         static void Write(LogType type, object message)
         {

@@ -116,6 +116,7 @@ namespace UnityEngine
             SceneManager.Reset();
             Time.Reset();
             Random.InitState(0);
+            DevelopmentBuild = false;
             ResetHooks?.Invoke();
         }
         /// <summary>Stand-ins that keep static state (input, physics, assets) clear it here.</summary>
@@ -127,6 +128,9 @@ namespace UnityEngine
             foreach (Behaviour b in behaviours.ToArray()) CallMessage(b, "OnApplicationQuit");
             PlayerPrefs.Save();
         }
+
+        /// <summary>A development build (Debug.isDebugBuild): off unless the host turns it on; Reset turns it off.</summary>
+        public static bool DevelopmentBuild;
 
         /// <summary>Where Application.persistentDataPath points (and PlayerPrefs are kept).</summary>
         public static string DataPath
