@@ -450,7 +450,8 @@ public static partial class MainMenuScene
         StartupScene.Button(help.transform, "CloseButton", help.disableMe);
     }
 
-    static void SetupLootbox(LootboxGUI lootbox)
+    /// <summary>The lootbox screen, as the main menu and the hub hold it (its clips: MothershipScene.LootboxClips).</summary>
+    public static void SetupLootbox(LootboxGUI lootbox)
     {
         Transform t = lootbox.transform;
         lootbox.lootboxVideoAvailable = "Watch a video\\nfor lootbox points";

@@ -10,7 +10,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using TMPro;
 
 public static partial class MothershipScene
 {
@@ -322,32 +321,8 @@ public static partial class MothershipScene
 
     static GameObject BuildLootboxScreen(Transform parent)
     {
-        // the screen is the lootbox GUI (MothershipGUI.OpenLootboxes finds it there)
-        Lootbox = Kit.Add<LootboxGUI>("LootboxScreen", parent, g =>
-        {
-            g.gameObject.AddComponent<RectTransform>();
-            Transform t = g.transform;
-            g.bonusContentViewport = Kit.Child(t, "BonusContent");
-            g.bonusContentViewport.AddComponent<RectTransform>();
-            g.bonusContentViewport.AddComponent<VerticalLayoutGroup>();
-            g.bonusObjectPrefab = Kit.Prefab<LootboxActiveBonusPanel>("LootboxActiveBonusPanel").gameObject;
-            g.bonusTextPrefab = EngineHost.CreatePrefab("LootboxBonusText", typeof(RectTransform), typeof(TextMeshProUGUI));
-            g.confirmBuyPanel = Panel<LootboxGUIConfirmBuyBox>("ConfirmBuyPanel", t).gameObject;
-            g.openedBoxPanel = Panel<LootboxGUIPopupOpenedBox>("OpenedBoxPanel", t).gameObject;
-            LootboxGUIPopupOpenBox openBox = Panel<LootboxGUIPopupOpenBox>("OpenBoxPanel", t);
-            g.openBoxPanel = openBox.gameObject;
-            Button(openBox.transform, "OpenBoxButton", openBox.OpenBox);
-            Button(t, "OpenLootboxButton", g.OpenLootBoxActivatePanel, out g.openBoxButton);
-            g.watchVideoButton = Button(t, "WatchVideoButton", g.WatchRewardVideo);
-            Button(t, "CloseButton", g.Close);
-            g.lootboxVideoAvailable = "Watch a video\\nfor lootbox points";
-            g.lootboxVideoUnavailable = "Video not\\navailable";
-            g.lootboxrewardPointsText = "+<points> Points";
-            g.lootboxrewardPointsTextUnavailable = "Come back soon.";
-            g.loadAdErrorTooManyAds = "Too many videos watched today.";
-            g.loadAdErrorNoNetwork = "No network.";
-            g.loadAdErrorGeneric = "No video available.";
-        });
+        // the screen is the lootbox GUI (MothershipGUI.OpenLootboxes finds it there), as the main menu has it
+        Lootbox = Kit.Add<LootboxGUI>("LootboxScreen", parent, MainMenuScene.SetupLootbox);
         Lootbox.gameObject.SetActive(false);
         return Lootbox.gameObject;
     }

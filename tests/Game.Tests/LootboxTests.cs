@@ -169,6 +169,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheHubsLootboxScreenOpensEachBoxDownToTheLastOneTapAtATime()
+        {
+            LevelWorld.Mothership(() => { LootboxController.instance.AddLootbox(); LootboxController.instance.AddLootbox(); });
+            LootboxGUI gui = MothershipScene.Lootbox;
+            GameObject box = gui.openBoxPanel.GetComponent<LootboxGUIPopupOpenBox>().hiddenButton;
+            LootboxGUIPopupOpenedBox opened = gui.openedBoxPanel.GetComponent<LootboxGUIPopupOpenedBox>();
+            Assert.True(EventSystem.Click(MothershipScene.LootboxButton.gameObject));
+            for (int left = 1; left >= 0; left--)
+            {
+                Assert.True(EventSystem.Click(gui.openBoxButton));
+                Assert.True(EventSystem.Click(box));
+                // the opening box takes no second tap
+                Assert.False(EventSystem.Click(box));
+                EngineHost.Run(Frames(0.6f));
+                Assert.Equal(ShipController.control.LootboxBonusDescriptiveNameByBonusType(LootboxController.instance.OpenedBonusType()), opened.bonusTypeText.text);
+                Assert.True(EventSystem.Click(opened.transform.Find("CloseButton").gameObject));
+                EngineHost.Run(Frames(0.6f));
+                Assert.False(opened.gameObject.activeSelf);
+                Assert.Equal(left.ToString(), gui.availableText.text);
+            }
+            Assert.Equal("2", gui.openedText.text);
+            Assert.Equal(2, LootboxController.instance.LootboxesOpened());
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
         public void ALevelLootboxPickupIsCountedOnceAndGoneOnTheNextVisit()
         {
             GameObject ship = new GameObject("Player");
