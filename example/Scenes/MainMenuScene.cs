@@ -469,6 +469,8 @@ public static partial class MainMenuScene
 
         lootbox.openBoxButton.SetActive(true);
         lootbox.openBoxButton.AddComponent<Button>().onClick.AddListener(lootbox.OpenLootBoxActivatePanel);
+        // off until LootboxGUI.Update finds a video ready and fills its texts
+        lootbox.watchVideoButton.interactable = false;
         lootbox.watchVideoButton.onClick.AddListener(lootbox.WatchRewardVideo);
         StartupScene.Button(lootbox.primaryPanel.transform, "CloseButton", lootbox.Close);
         StartupScene.Button(lootbox.primaryPanel.transform, "ObjectivesButton", lootbox.OpenObjectiveStatsPanel);

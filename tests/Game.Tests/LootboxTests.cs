@@ -195,6 +195,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheWatchVideoButtonShowsItsTextsOnFirstOpen()
+        {
+            LevelWorld.MainMenu();
+            LootboxGUI gui = MainMenuScene.Lootbox;
+            Assert.True(EventSystem.Click(MainMenuScene.LootboxButton.gameObject));
+            EngineHost.Step();
+            Assert.True(gui.watchVideoButton.interactable);
+            Assert.Equal("Watch a video\nfor lootbox points", gui.watchVideoAvailableText.text);
+            Assert.Equal("+" + LootboxController.instance.LootboxBonusPoints() + " Points", gui.watchVideoPointText.text);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
         public void ALevelLootboxPickupIsCountedOnceAndGoneOnTheNextVisit()
         {
             GameObject ship = new GameObject("Player");
