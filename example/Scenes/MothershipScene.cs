@@ -489,6 +489,8 @@ public static partial class MothershipScene
                 Button(p.BuyWeaponNoRU.transform, "Button", p.BuySomethingButThePlayerHasNoMoneyBecauseTheyAreADingDong);
                 Button(p.BuySystem.transform, "Button", p.BuySystems);
                 Button(p.BuySystemNoRU.transform, "Button", p.BuySomethingButThePlayerHasNoMoneyBecauseTheyAreADingDong);
+                // its close button's persistent call switches the popup off (the panel has no method for it)
+                Button(p.insufficientFundsPopup.transform, "CloseButton", () => p.insufficientFundsPopup.SetActive(false));
             });
         }
         Button(gui.panelLoadout.transform, "CancelButton", () => MothershipGUI.instance.ClosePanel());

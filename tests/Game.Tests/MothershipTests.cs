@@ -226,6 +226,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheLoadoutsInsufficientFundsPopupCloses()
+        {
+            LevelWorld.Mothership();
+            LoadoutSubPanel loadout = MothershipScene.GUI.panelLoadout.GetComponentsInChildren<LoadoutSubPanel>(true)[0];
+            Tap(MothershipScene.LoadoutButton);
+            // a new player's RU fall short of the preset loadout's weapons
+            Tap(loadout.BuyWeaponNoRU.GetComponentInChildren<Button>());
+            Assert.True(loadout.insufficientFundsPopup.activeSelf);
+            Tap(loadout.insufficientFundsPopup.transform.Find("CloseButton").gameObject);
+            Assert.False(loadout.insufficientFundsPopup.activeSelf);
+            Assert.True(MothershipScene.GUI.panelLoadout.activeSelf);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
         public void TheCustomizeScreenSaysWhenTheRUAreShort()
         {
             LevelWorld.Mothership();
