@@ -450,7 +450,8 @@ public static partial class MainMenuScene
         StartupScene.Button(help.transform, "CloseButton", help.disableMe);
     }
 
-    static void SetupLootbox(LootboxGUI lootbox)
+    /// <summary>The lootbox screen, as the main menu and the hub hold it (its clips: MothershipScene.LootboxClips).</summary>
+    public static void SetupLootbox(LootboxGUI lootbox)
     {
         Transform t = lootbox.transform;
         lootbox.lootboxVideoAvailable = "Watch a video\\nfor lootbox points";
@@ -468,6 +469,8 @@ public static partial class MainMenuScene
 
         lootbox.openBoxButton.SetActive(true);
         lootbox.openBoxButton.AddComponent<Button>().onClick.AddListener(lootbox.OpenLootBoxActivatePanel);
+        // off until LootboxGUI.Update finds a video ready and fills its texts
+        lootbox.watchVideoButton.interactable = false;
         lootbox.watchVideoButton.onClick.AddListener(lootbox.WatchRewardVideo);
         StartupScene.Button(lootbox.primaryPanel.transform, "CloseButton", lootbox.Close);
         StartupScene.Button(lootbox.primaryPanel.transform, "ObjectivesButton", lootbox.OpenObjectiveStatsPanel);
