@@ -70,8 +70,8 @@ public static partial class MainMenuScene
         {
             menu.mainMenuMusic.clip = GameData.Clip("menuMusic");
             menu.mainMenuMusic.loop = true;
-            // the menu plays it when it shows (MainMenuGui.Display), not as the scene wakes
-            menu.mainMenuMusic.playOnAwake = false;
+            // it plays as the scene wakes; the menu pauses it with the music off (MainMenuGui.Display), the options un-pause it
+            menu.mainMenuMusic.playOnAwake = true;
             SignInButton = menu.loggedOutButton.AddComponent<Button>();
             SignInButton.onClick.AddListener(() => PlaystoreHandler.instance.ConnectButtonPress());
             SignOutButton = menu.loggedInButton.AddComponent<Button>();

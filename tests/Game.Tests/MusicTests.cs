@@ -157,7 +157,7 @@ namespace Game.Tests
         static void Tap(Component c) { Assert.True(EventSystem.Click(c.gameObject)); EngineHost.Step(); }
 
         [Fact]
-        public void MusicSwitchedOffStaysOffInTheMenuAndAfterARestart()
+        public void MusicSwitchedOffStaysOffInTheMenuAndAfterARestartUntilSwitchedOnAgain()
         {
             LevelWorld.MainMenu();
             Assert.True(MainMenuScene.Menu.mainMenuMusic.isPlaying);
@@ -174,6 +174,11 @@ namespace Game.Tests
             ProgressionWorld.Restart(dataFolder);
             LevelWorld.MainMenu();
             Assert.False(MainMenuScene.Menu.mainMenuMusic.isPlaying);
+
+            // switched on again in the options: the menu's music plays
+            Tap(MainMenuScene.OptionsButton);
+            Tap(MainMenuScene.Options.musicToggle);
+            Assert.True(MainMenuScene.Menu.mainMenuMusic.isPlaying);
             Assert.Empty(EngineHost.Exceptions);
         }
 

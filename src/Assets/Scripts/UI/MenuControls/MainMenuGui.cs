@@ -2,7 +2,7 @@ using UnityEngine;
 using TMPro;
 
 // The main menu screen: shown when the menu scene starts and again when the hangar closes; it keeps the
-// lootbox badge, the menu music (unless switched off in the options) and the Google Play cloud save / sign-in
+// lootbox badge, the menu music (paused while switched off in the options) and the Google Play cloud save / sign-in
 // panels, showing the sign-in state as it is.
 public class MainMenuGui : MonoBehaviour
 {
@@ -48,6 +48,10 @@ public class MainMenuGui : MonoBehaviour
 		if (mainMenuMusic != null && !mainMenuMusic.isPlaying && ShipController.control.musicEnabled)
 		{
 			mainMenuMusic.Play();
+		}
+		else if (mainMenuMusic != null && !ShipController.control.musicEnabled)
+		{
+			mainMenuMusic.Pause();
 		}
 	}
 
