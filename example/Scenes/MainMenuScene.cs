@@ -57,7 +57,7 @@ public static partial class MainMenuScene
 
         // the hangar first: it starts before the menu shows (MainMenuGui.Display sets isMainMenu), so it hides itself
         ShipController.control.isMainMenu = false;
-        // what the hangar's combat controller reads even when idle (as on the mothership scene)
+        // what the hangar's combat controller reads even when idle (and the mothership scene's, which holds none)
         Kit.Add<LevelController>("LevelController", null, l => l.levelTag = MothershipScene.HubTag);
         Kit.Add<CombatController>("CombatController", null, c => c.isMainMenuController = true);
         GameObject hangarCanvas = new GameObject("HangarCanvas", typeof(RectTransform), typeof(Canvas));

@@ -14,7 +14,7 @@ using TMPro;
 
 public static partial class MothershipScene
 {
-    /// <summary>The hub's LevelController tag: no level has it, so the hub's launch loads the current level.</summary>
+    /// <summary>The tag of the main menu's LevelController (its hangar's combat controller reads it): no level has it.</summary>
     public const string HubTag = "mothership";
 
     public static MothershipGUI GUI;
@@ -79,8 +79,9 @@ public static partial class MothershipScene
         camera.AddComponent<Camera>();
         camera.AddComponent<AudioListener>();
 
-        // what the combat controller reads even when idle (it gives the prices of upgrades and weapons)
-        Kit.Add<LevelController>("LevelController", null, l => l.levelTag = HubTag);
+        // what the hub's screens read even when idle (it gives the prices of upgrades and weapons). No LevelController: the
+        // hub is no level (MothershipGUI.Launch); the combat controller's start sets the multipliers of the one the menu or
+        // the level left (LevelController.levelcontroller)
         Kit.Add<CombatController>("CombatController", null, c => c.isMainMenuController = true);
 
         GameObject canvas = new GameObject("MothershipCanvas");

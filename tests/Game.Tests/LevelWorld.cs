@@ -68,11 +68,12 @@ namespace Game.Tests
             NewGame(GameData.ChallengeTag);
         }
 
-        /// <summary>Start-up, then the mothership hub, loaded as the game loads it (ShipController.ReturnToMenu);
-        /// before calls the start-up's controllers first (a player's progress).</summary>
+        /// <summary>Start-up and the main menu (a player reaches the hub from there or from a level), then the mothership
+        /// hub, loaded as the game loads it (ShipController.ReturnToMenu); before calls the start-up's controllers first
+        /// (a player's progress).</summary>
         public static void Mothership(Action before = null)
         {
-            Startup();
+            MainMenu();
             before?.Invoke();
             ShipController.control.ReturnToMenu(true);
             EngineHost.Run(3);

@@ -1,3 +1,4 @@
+using SA.AndroidNative.Firebase;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -7,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>Job 3: the mothership hub: research bought with RU (ResearchItem), weapons fitted from storage
-    /// (WeaponSelect), sold (HardpointInfo), and warps to a sector (WarpLocationPanel).</summary>
+    /// (WeaponSelect), sold (HardpointInfo), and warps to a sector (WarpLocationPanel), launched from the hub (logged).</summary>
     public class MothershipTests : EngineTest
     {
         static ShipController Ship { get { return ShipController.control; } }
@@ -186,6 +187,7 @@ namespace Game.Tests
             Assert.Equal(5000, Ship.Resources);
             MothershipScene.GUI.ClosePanel();
             Tap(MothershipScene.LaunchButton);
+            Assert.Contains(Analytics.Events, e => e.name == "PlayerStartsLevel" && (string)e.parameters["CurrentLevel"] == GameData.LevelOneTag);
             Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == LevelScene.SceneName, 30));
             Assert.False(Ship.isMainMenu);
             Assert.Empty(EngineHost.Exceptions);
