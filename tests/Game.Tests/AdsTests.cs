@@ -1,5 +1,7 @@
 using SA.Common.Pattern;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -99,6 +101,21 @@ namespace Game.Tests
             ads.FinishBannerTop();
             Assert.False(banner.IsOnScreen);
             Assert.Null(Singleton<AndroidAdMobController>.Instance.GetBanner(1));
+        }
+
+        [Fact]
+        public void TheEndlessScreensBannerIsTakenDownBackAtTheMenu()
+        {
+            LevelWorld.Endless("easy");
+            Assert.True(EngineHost.RunUntil(() => EndlessScene.BackOutButton.gameObject.activeInHierarchy, Frames(2f)));
+            GoogleMobileAdBanner banner = Singleton<AndroidAdMobController>.Instance.GetBanner(1);
+            Assert.True(banner.IsOnScreen);
+
+            Assert.True(EventSystem.Click(EndlessScene.BackOutButton.gameObject));
+            Assert.True(EngineHost.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu3", 10));
+            EngineHost.Run(2);
+            Assert.False(banner.IsOnScreen);
+            Assert.Empty(EngineHost.Exceptions);
         }
     }
 }

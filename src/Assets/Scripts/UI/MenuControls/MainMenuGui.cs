@@ -1,9 +1,9 @@
 using UnityEngine;
 using TMPro;
 
-// The main menu screen: shown when the menu scene starts and again when the hangar closes; it keeps the
-// lootbox badge, the menu music (paused while switched off in the options) and the Google Play cloud save / sign-in
-// panels, showing the sign-in state as it is.
+// The main menu screen: shown when the menu scene starts (taking down the banner ads a game mode left up) and
+// again when the hangar closes; it keeps the lootbox badge, the menu music (paused while switched off in the
+// options) and the Google Play cloud save / sign-in panels, showing the sign-in state as it is.
 public class MainMenuGui : MonoBehaviour
 {
 	public static MainMenuGui instance;
@@ -29,6 +29,7 @@ public class MainMenuGui : MonoBehaviour
 
 	void Start()
 	{
+		AdHandler.ads.KillBannerAds();
 		Display();
 	}
 
