@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     /// <summary>Level progression: level one's end unlocks sector two (UnlockNextLevel) and saves the story
     /// (StoryCheckpoint), so its flags outlast a restart; the mothership's dock (MothershipDock) moves the hold into
-    /// RU; a level whose scene is not in the build is not loaded.</summary>
+    /// RU, kept once back at the hub; a level whose scene is not in the build is not loaded.</summary>
     public class ProgressionTests : EngineTest
     {
         static ShipController Ship { get { return ShipController.control; } }
@@ -86,6 +86,26 @@ namespace Game.Tests
             float fuel = Ship.gameFuel;
             EngineHost.Run(Frames(1f));
             Assert.True(Ship.gameFuel < fuel);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void TheRUUnloadedAtTheDockIsKeptOnceBackAtTheHub()
+        {
+            LevelWorld.EnterLevel(null, "introTold");
+            StoryController.controller.setFlagByTag("levelComplete", true);
+            EngineHost.Run(2);
+            Ship.gameResources = 2500;
+            LevelScene.Ship.transform.position = LevelScene.Dock.transform.position;
+            Assert.True(EngineHost.RunUntil(() => Ship.gameResources == 0, Frames(3f)));
+            long ru = Ship.Resources;
+            Tap(LevelScene.ReturnToBase);
+            EngineHost.Run(3);
+
+            // the player quits at the hub and starts again
+            ProgressionWorld.Restart(dataFolder);
+            LevelWorld.Startup();
+            Assert.Equal(ru, Ship.Resources);
             Assert.Empty(EngineHost.Exceptions);
         }
 

@@ -106,6 +106,9 @@ public class MothershipGUI : MonoBehaviour, ICloseable {
 		}
 		if (!ShipController.control.isMainMenu && !isLoadoutGenerator) {
 			gameObject.SetActive(false);
+		} else if (!ShipController.control.hasProcessedLevelReturn) {
+			ShipController.control.hasProcessedLevelReturn = true;
+			ShipController.control.Save ();
 		}
 	}
 
