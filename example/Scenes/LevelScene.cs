@@ -344,7 +344,8 @@ public static partial class LevelScene
             d.maxTime = 1.5f;
             d.particleEmitAmount = 50;
             d.projectileKillEffect = "projectileDeath";
-            d.enemyLayer = enemies;
+            // the wave hurts the enemies and destroys the enemy shots it can (pointDefenseCanKill)
+            d.enemyLayer = enemies | 1 << Prefabs.EnemyProjectileLayer;
         });
         combat.cloakWeapon = Add<Cloak>("Cloak", ship, c =>
         {

@@ -122,11 +122,7 @@ namespace Game.Tests
         [Fact]
         public void ThePointDefenceShootsDownTheScoutsShots()
         {
-            CombatWorld.StartFight(ship =>
-            {
-                CombatWorld.Fit(ship, GameData.HardpointTags[0], WeaponType.VulkanAreaDefense1);
-                Prefabs.ScoutProjectile.GetComponent<BaseEnemyProjectile>().pointDefenseCanKill = true;
-            });
+            CombatWorld.StartFight(ship => CombatWorld.Fit(ship, GameData.HardpointTags[0], WeaponType.VulkanAreaDefense1));
             // the scout's next shot: it goes back to its pool before it reaches the ship
             Assert.True(EngineHost.RunUntil(() => CombatWorld.Active<BaseEnemyProjectile>().Count > 0, Frames(5f)));
             BaseEnemyProjectile shot = CombatWorld.Active<BaseEnemyProjectile>()[0];

@@ -62,6 +62,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheDeathPulseDestroysTheScoutsShot()
+        {
+            FlyWithSubsystems();
+            // the scout's next shot, on its way: the pulse's wave meets it before it reaches the ship
+            Assert.True(EngineHost.RunUntil(() => CombatWorld.Active<BaseEnemyProjectile>().Count > 0, Frames(5f)));
+            BaseEnemyProjectile shot = CombatWorld.Active<BaseEnemyProjectile>()[0];
+            Assert.True(EventSystem.Click(ButtonAt(SubSystemLocation.Location2).gameObject));
+            Assert.True(EngineHost.RunUntil(() => !shot.isActive(), Frames(1f)));
+            Assert.False(shot.hitPlayer);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
         public void ActiveSubsystemRechargesAfterItsCooldownAndNeedsItsFuel()
         {
             FlyWithSubsystems();
