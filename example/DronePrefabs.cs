@@ -46,17 +46,70 @@ public static partial class Prefabs
             });
         });
 
-        GameObject bolt = (GameObject)Resources.Load("Projectile/" + WeaponType.Laser1, typeof(GameObject));
-        DroneWeapon<CombatTurret>(WeaponType.LaserDrone1, t =>
+        CombatDroneWeapon<CombatDrone>(WeaponType.LaserDrone1, "LaserDrone", BasicWeaponType.PulseLaser, Shot(WeaponType.Laser1), 0.5f, "laserMuzzle", "droneLaser");
+        // the kinds that fire on their own (controlsOwnFiring): the hellfire and rocket drones their launchers'
+        // missiles, the plasma drone the plasma caster's bolts, the ion drone its beam, the lightning drone the
+        // lightning of the tower it carries (LightningTower, isDroneDLA)
+        CombatDroneWeapon<HellfireDrone>(WeaponType.HellfireDrone1, "HellfireDrone", BasicWeaponType.RocketBarrage, Shot(WeaponType.RocketBarrage1), 1f, "missileMuzzle", "missile", d =>
         {
-            t.basicWeaponType = BasicWeaponType.PulseLaser;
+            d.controlsOwnFiring = true;
+            d.rocketCurves = d.rocketXCurves = new[] { RocketArc };
+        });
+        CombatDroneWeapon<RocketDrone>(WeaponType.RocketDrone1, "RocketDrone", BasicWeaponType.Missile, Shot(WeaponType.Missile1), 2f, "missileMuzzle", "missile", d => d.controlsOwnFiring = true);
+        CombatDroneWeapon<PlasmaDrone>(WeaponType.PlasmaDrone1, "PlasmaDrone", BasicWeaponType.Plasma, Shot(WeaponType.PlasmaPulse1), 1f, "laserMuzzle", "plasma", d => d.controlsOwnFiring = true);
+        CombatDroneWeapon<IonDrone>(WeaponType.IonDrone1, "IonDrone", BasicWeaponType.IonBeam, null, 3f, "laserMuzzle", "laser", d =>
+        {
+            d.controlsOwnFiring = true;
+            d.ionRange = d.endLength = 8f;
+            d.fullLengthTime = 0.3f;
+            d.FireTime = 1.5f;
+            d.damagePerSecond = 30f;
+            d.hitRadius = 0.5f;
+            d.rotationSpeed = 5f;
+            d.maxAnglePerSecond = 90f;
+            d.ionHitEffectTag = "laserHit";
+        });
+        CombatDroneWeapon<LightningDrone>(WeaponType.LightningDrone1, "LightningDrone", BasicWeaponType.Lightning, null, 1f, "laserMuzzle", "lightning", d =>
+        {
+            d.controlsOwnFiring = true;
+            Add<LightningTower>(d.gameObject, t =>
+            {
+                Lightning(t, d.firingPoints[0]);
+                t.isDroneDLA = true;
+                t.drone = d;
+                t.weaponType = WeaponType.LightningDrone1;
+                t.basicWeaponType = BasicWeaponType.Lightning;
+                t.range = 8f;
+                t.fuelUsage = 2f;
+                t.turretDamage = 20f;
+            });
+        });
+
+        UtilityDrone(WeaponType.RepairDrone1, "RepairDrone", 100f, 0f);
+        UtilityDrone(WeaponType.PowerDrone1, "PowerDrone", 0f, 200f);
+    }
+
+    /// <summary>A weapon's projectile (Projectile/&lt;type&gt;, registered with the weapons), which a drone fires too.</summary>
+    static GameObject Shot(WeaponType type)
+    {
+        return (GameObject)Resources.Load("Projectile/" + type, typeof(GameObject));
+    }
+
+    /// <summary>A combat drone weapon: its turret (CombatTurret) is given the enemies in its range and hands its drone
+    /// the target; the drone (of kind T) flies at it, turns its head (rotationTransform, its firing point) to it and
+    /// fires every firingTime seconds, its shots (if it fires any) from a pool of its own; then its own setup.</summary>
+    static void CombatDroneWeapon<T>(WeaponType type, string name, BasicWeaponType basic, GameObject shot, float firingTime,
+        string muzzleEffect, string sound, System.Action<T> setup = null) where T : CombatDrone
+    {
+        DroneWeapon<CombatTurret>(type, t =>
+        {
+            t.basicWeaponType = basic;
             t.range = 12f;
             t.turretDamage = 10f;
-            // its drone fires the pulse laser's bolts from a pool of its own
-            t.useCustomPool = true;
-            t.projectilePrefab = bolt;
+            t.useCustomPool = shot != null;
+            t.projectilePrefab = shot;
             t.projectileCount = 4;
-            t.drone = Drone<CombatDrone>("LaserDrone", d =>
+            t.drone = Drone<T>(name, d =>
             {
                 d.enemyLayer = 1 << EnemyLayer;
                 d.idleState = CombatDroneIdleState.IdlePosition;
@@ -65,16 +118,15 @@ public static partial class Prefabs
                 d.attackingEndDistance = 6f;
                 d.firingRotationDelta = 360f;
                 d.firingEpsilon = 5f;
-                d.firingPoints = d.firingEffectPoints = new[] { d.transform };
-                d.firingTimes = new[] { 0.5f };
+                d.rotationTransform = Kit.Child(d.transform, "Head").transform;
+                d.firingPoints = d.firingEffectPoints = new[] { d.rotationTransform };
+                d.firingTimes = new[] { firingTime };
                 d.firingEnergyCost = 1f;
-                d.muzzleEffectTag = d.firingEffectParticleTag = "laserMuzzle";
-                d.firingSoundClips = new[] { GameData.Clip("droneLaser") };
+                d.muzzleEffectTag = d.firingEffectParticleTag = muzzleEffect;
+                d.firingSoundClips = new[] { GameData.Clip(sound) };
+                setup?.Invoke(d);
             });
         });
-
-        UtilityDrone(WeaponType.RepairDrone1, "RepairDrone", 100f, 0f);
-        UtilityDrone(WeaponType.PowerDrone1, "PowerDrone", 0f, 200f);
     }
 
     /// <summary>A support drone: it circles the ship and, while the hull (or the power) is short, fires its orbs at the

@@ -1,8 +1,8 @@
 // The weapons and drones beyond the starting fit, as the ship's upgrade tables hold them (ShipController.weaponUpgrades),
-// and the three loadouts the hub's loadout panel opens with (ShipController.loadoutData): the hub sells weapons through
+// and the five loadouts the hub's loadout panel opens with (ShipController.loadoutData): the hub sells weapons through
 // a loadout's "buy missing" (Loadout.BuyMissingWeapons), which buys each weapon the loadout names and the ship lacks,
 // then fits the loadout; a weapon's later levels are bought on its hardpoint (HardpointInfo.UpgradeWeapon). Between
-// them the three loadouts name every weapon and drone the hub sells at its first level.
+// them the five loadouts name every weapon and drone the hub sells at its first level.
 using System.Collections.Generic;
 
 public static partial class GameData
@@ -10,8 +10,8 @@ public static partial class GameData
     /// <summary>The second drone point (HardpointData.DronePoint), beside the drone bay.</summary>
     public const string SecondDroneHardpointTag = "hpu11";
 
-    /// <summary>The loadouts the hub opens with, by name: each names seven weapons for the turret hardpoints (hpu4 to
-    /// hpu10) and the drones for the two drone points (hpu11, hpu12).</summary>
+    /// <summary>The loadouts the hub opens with, by name: each names the weapons for the turret hardpoints (hpu4 to
+    /// hpu10; none in the drone wings) and the drones for the two drone points (hpu11, hpu12).</summary>
     public static readonly (string name, WeaponType[] weapons, WeaponType[] drones)[] ArsenalLoadouts =
     {
         ("Kinetic", new[] { WeaponType.MassAccel1, WeaponType.Railgun1, WeaponType.FusionSabot1, WeaponType.Railswarm1, WeaponType.Autocannon1, WeaponType.VulkanAreaDefense1, WeaponType.Reclaimer1 },
@@ -19,7 +19,9 @@ public static partial class GameData
         ("Energy", new[] { WeaponType.IonCannon1, WeaponType.PlasmaPulse1, WeaponType.Lightning1, WeaponType.Flamer1, WeaponType.ThermalLance1, WeaponType.EMP1, WeaponType.Bleeder1 },
             new[] { WeaponType.LaserDrone1, WeaponType.RepairDrone1 }),
         ("Ordnance", new[] { WeaponType.Missile1, WeaponType.QuantumTorpedo1, WeaponType.AntimatterTorpedo1, WeaponType.RocketBarrage1, WeaponType.Minelayer1, WeaponType.OrbLauncher1, WeaponType.TemporalArtillery1 },
-            new[] { WeaponType.PowerDrone1 }),
+            new[] { WeaponType.PowerDrone1, WeaponType.RocketDrone1 }),
+        ("Strike Drones", new WeaponType[0], new[] { WeaponType.HellfireDrone1, WeaponType.PlasmaDrone1 }),
+        ("Storm Drones", new WeaponType[0], new[] { WeaponType.IonDrone1, WeaponType.LightningDrone1 }),
     };
 
     /// <summary>The starting rows (WeaponUpgrades) and a row per further weapon and drone.</summary>
@@ -53,6 +55,11 @@ public static partial class GameData
             Weapon(WeaponType.LaserDrone1, "Bandit Drone", 1, WeaponType.Nothing, 15000, 7500, true, 0.5f, 0.3f, 0.3f),
             Weapon(WeaponType.RepairDrone1, "Guardian Drone", 1, WeaponType.Nothing, 15000, 7500, true, 0.3f, 0f, 0.3f),
             Weapon(WeaponType.PowerDrone1, "Preserver Drone", 1, WeaponType.Nothing, 15000, 7500, true, 0.3f, 0f, 0.1f),
+            Weapon(WeaponType.HellfireDrone1, "Hellfire Drone", 1, WeaponType.Nothing, 18000, 9000, true, 0.7f, 0.4f, 0.3f),
+            Weapon(WeaponType.RocketDrone1, "Marauder Drone", 1, WeaponType.Nothing, 15000, 7500, true, 0.3f, 0.6f, 0.3f),
+            Weapon(WeaponType.PlasmaDrone1, "Widowmaker Drone", 1, WeaponType.Nothing, 15000, 7500, true, 0.4f, 0.5f, 0.3f),
+            Weapon(WeaponType.IonDrone1, "Lancer Drone", 1, WeaponType.Nothing, 18000, 9000, true, 0.2f, 0.6f, 0.5f),
+            Weapon(WeaponType.LightningDrone1, "Titan Drone", 1, WeaponType.Nothing, 20000, 10000, true, 1f, 0.5f, 0.5f),
         };
         return all.ToArray();
     }

@@ -11,6 +11,9 @@ using UnityEngine;
 
 public static partial class Prefabs
 {
+    /// <summary>The curve the hellfire rockets fly along (MissileBarrageProjectile.SetCurves): out from their line and back.</summary>
+    static readonly AnimationCurve RocketArc = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
+
     /// <summary>Registers the further weapons, their projectiles and the deployable turrets. Prefabs.Register calls it.</summary>
     static void RegisterArsenal()
     {
@@ -121,9 +124,7 @@ public static partial class Prefabs
         Weapon<MissileBarrageTurret>(WeaponType.RocketBarrage1, BasicWeaponType.RocketBarrage, 18f, 0.3f, 4f, 30f, (t, barrels) =>
         {
             Barrels<MissileBarrageTurret>(WeaponType.RocketBarrage1, "missileMuzzle")(t, barrels);
-            AnimationCurve arc = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
-            t.rocketCurves = new[] { arc };
-            t.rocketXCurves = new[] { arc };
+            t.rocketCurves = t.rocketXCurves = new[] { RocketArc };
             t.clipSize = 4;
             t.clipReloadTimer = 2f;
         });

@@ -500,7 +500,7 @@ public static partial class MothershipScene
         gui.panelLoadout = Screen(t, "LoadoutPanel", false);
         gui.panelLoadout.AddComponent<Animator>();
         GameObject loadouts = Kit.Child(gui.panelLoadout.transform, "Loadouts");
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < GameData.ArsenalLoadouts.Length; i++)
         {
             int index = i;
             Kit.Add<LoadoutSubPanel>("Loadout" + (i + 1), loadouts.transform, p =>

@@ -6,7 +6,8 @@ namespace Game.Tests
 {
     /// <summary>Job 8 for each kind of drone the hub sells: its weapon (the start's Weapon/&lt;type&gt;) fitted at the drone
     /// bay launches its drone in level one, and the drone does its work: the mining drone mines, the collector brings
-    /// resources to the ship, the combat drone fights, the support drones mend the hull or the power.</summary>
+    /// resources to the ship, each combat drone fights with its own fire, the support drones mend the hull or the
+    /// power.</summary>
     public class DroneKindTests : EngineTest
     {
         static ShipController Ship { get { return ShipController.control; } }
@@ -48,12 +49,18 @@ namespace Game.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        [Fact]
-        public void TheCombatDroneHurtsTheScout()
+        [Theory]
+        [InlineData(WeaponType.LaserDrone1, typeof(CombatDrone))]
+        [InlineData(WeaponType.HellfireDrone1, typeof(HellfireDrone))]
+        [InlineData(WeaponType.RocketDrone1, typeof(RocketDrone))]
+        [InlineData(WeaponType.PlasmaDrone1, typeof(PlasmaDrone))]
+        [InlineData(WeaponType.IonDrone1, typeof(IonDrone))]
+        [InlineData(WeaponType.LightningDrone1, typeof(LightningDrone))]
+        public void EachCombatDroneHurtsTheScout(WeaponType type, System.Type kind)
         {
-            Assert.IsType<CombatDrone>(Fly(WeaponType.LaserDrone1));
+            Assert.IsType(kind, Fly(type));
             float before = LevelScene.Enemy.health;
-            Assert.True(EngineHost.RunUntil(() => LevelScene.Enemy.health < before, Frames(15f)));
+            Assert.True(EngineHost.RunUntil(() => LevelScene.Enemy.health < before, Frames(15f)), type + " did not hurt the scout");
             Assert.Empty(EngineHost.Exceptions);
         }
 
