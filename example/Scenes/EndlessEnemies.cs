@@ -1,9 +1,11 @@
 // The endless level's enemies. Its threat spawner sends none of its own (its waves are switched off), but the enemy
-// pool (EnemyPoolController) sizes itself on the spawner's waves: they hold each endless item's enemy type with room
-// for the most one item can send (an item's quantity stays under EndlessController.performanceRating / its base
-// performance rating / 1.3: under 10 for a base rating of 8). The pool makes an enemy when an item asks for it, up to
-// that room; a room over 10 would be made ahead, a few each frame of game time, and the first waves (sent while the
-// wave screen holds the game) could find it short.
+// pool (EnemyPoolController) sizes itself on the spawner's waves: they hold each endless item's enemy type with its
+// room. The pool counts each enemy it hands out, a reused one too, and once a type's count reaches its room it only
+// reuses the enemies it has made. A room over 10 has 10 made ahead (counted at once, made one each tenth of a second
+// of game time) and the rest made on demand: the most one item sends in a wave (an item's quantity stays under
+// EndlessController.performanceRating / its base performance rating / 1.3: 8 for a base rating of 8, 4 for 15), so
+// that the first wave, sent while the wave screen holds the game before any is made ahead, comes whole; from then on
+// the 10 made ahead cover any wave.
 using UnityEngine;
 
 public static partial class EndlessScene
@@ -11,7 +13,7 @@ public static partial class EndlessScene
     /// <summary>The room the endless level's enemy pool holds per enemy type of the waves' items.</summary>
     public static readonly (EnemyTypes type, int room)[] PoolRoom =
     {
-        (EnemyTypes.ScoutShip, 10), (EnemyTypes.LightAttack, 10), (EnemyTypes.Assassin, 10), (EnemyTypes.IonFrigate, 5),
+        (EnemyTypes.ScoutShip, 10 + 8), (EnemyTypes.LightAttack, 10 + 8), (EnemyTypes.Assassin, 10 + 8), (EnemyTypes.IonFrigate, 10 + 4),
     };
 
     static void BuildEnemies()

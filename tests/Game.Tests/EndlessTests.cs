@@ -93,13 +93,16 @@ namespace Game.Tests
         [Fact]
         public void EndlessWavesSendTheirFullCountOfEachKind()
         {
-            LevelWorld.Endless("easy");
+            // three waves of the insane mode (more items a wave: the pool's count of a kind grows faster), each fought
+            // a while, then cleared: the third asks more of a kind than the waves before it sent
+            LevelWorld.Endless("insane");
             bool twoClasses = false;
-            for (int wave = 1; wave <= 3 && !twoClasses; wave++)
+            for (int wave = 1; wave <= 3; wave++)
             {
                 StartWave();
                 Assert.All(Run.currentWave.items, item => Assert.Equal(item.quantity, Out(item)));
-                twoClasses = WaveEnemies().Select(e => e.GetType()).Distinct().Count() > 1;
+                twoClasses |= WaveEnemies().Select(e => e.GetType()).Distinct().Count() > 1;
+                EngineHost.Run(Frames(2f));
                 ClearWave(wave);
             }
             Assert.True(twoClasses);
