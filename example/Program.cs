@@ -100,7 +100,9 @@ public static class Program
             TapThroughStory();
             return LevelScene.ReturnToBase != null && LevelScene.ReturnToBase.gameObject.activeInHierarchy;
         }, budget);
-        Say("enemies killed " + ShipController.control.enemiesKilled + ", cargo " + ShipController.control.gameCargo
+        int[] kills = CombatController.combatcontroller.currentEnemiesKilled;
+        Say("enemies killed " + ShipController.control.enemiesKilled + " (scouts " + kills[(int)EnemyTypes.ScoutShip] + ", assassins "
+            + kills[(int)EnemyTypes.Assassin] + "), cargo " + ShipController.control.gameCargo
             + ", resources " + ShipController.control.gameResources + ", level finished: "
             + ShipController.control.FindLevelDataByTag(ShipController.control.currentLevel).finishedLevel);
         Dock();

@@ -11,7 +11,8 @@
 //
 // The story (flags and chapters in GameData): the intro is told at once; mining the first asteroid tells
 // "enemiesArrive", which sets enemiesArrived: the waiting scout starts to hunt and the threat spawner sends
-// scouts (and assassins, once the player has mined an asteroid's worth; each carries scrap it drops); destroying two scouts (the waiting one and one sent) sets enemiesDefeated (SetFlagWhenEnemiesDead),
+// scouts (and assassins, once the player has mined an asteroid's worth; each carries scrap it drops); destroying two
+// scouts (the waiting one and one sent) and an assassin sets enemiesDefeated (SetFlagWhenEnemiesDead),
 // which tells "levelComplete"; its flag marks the level finished (LevelCompleteOnFlagSet), stops the spawner
 // and shows the HUD's return-to-base button, whose tap is ShipController.ReturnToMenu(true).
 //
@@ -45,8 +46,10 @@ public static partial class LevelScene
     public static MothershipGUI Hub;
     /// <summary>The threat (LevelController.currentThreatLevel) from which the spawner sends assassins beside the scouts.</summary>
     public const float AssassinThreat = 40f;
-    /// <summary>Scouts destroyed that set enemiesDefeated: the waiting one and one the threat spawner sends.</summary>
+    /// <summary>Scouts destroyed that, with the assassins, set enemiesDefeated: the waiting one and one the threat spawner sends.</summary>
     public const int ScoutsToDestroy = 2;
+    /// <summary>Assassins destroyed that, with the scouts, set enemiesDefeated: the level ends once the second kind has come.</summary>
+    public const int AssassinsToDestroy = 1;
 
     public static void Register()
     {
@@ -581,7 +584,11 @@ public static partial class LevelScene
         {
             w.disableIfStateAtStart = true;
             w.setFlagTo = true;
-            w.enemyCount = new[] { new SetFlagWhenEnemiesDead.EnemyDeath { type = EnemyTypes.ScoutShip, quantity = ScoutsToDestroy } };
+            w.enemyCount = new[]
+            {
+                new SetFlagWhenEnemiesDead.EnemyDeath { type = EnemyTypes.ScoutShip, quantity = ScoutsToDestroy },
+                new SetFlagWhenEnemiesDead.EnemyDeath { type = EnemyTypes.Assassin, quantity = AssassinsToDestroy },
+            };
         });
         Watcher<TriggerFlagStateStartStory>(story, "LevelCompleteStory", "enemiesDefeated", true, t => Once(t, "levelComplete"));
         Watcher<DisableThreatSpawnOnFlagSet>(story, "StopWaves", "levelComplete", true, null);

@@ -28,14 +28,17 @@ namespace Game.Tests
             EngineHost.Run(Frames(1f));
             Assert.False(Music.isCombatPlaying());
 
-            // the story lets the scouts in: the level's fight holds the combat music until they are defeated
+            // the story lets the scouts in (and the assassins: the hold has an asteroid's worth): the level's fight holds
+            // the combat music until they are defeated
+            ShipController.control.gameResources = 2500;
             LevelWorld.Flag("enemiesArrived").set = true;
             EngineHost.Step();
             Assert.True(Music.isCombatPlaying());
             Assert.True(Music.IsMusicLocked());
             Assert.True(Music.actionSource.isPlaying);
             Assert.Equal("combat1", Music.actionSource.clip.name);
-            Assert.True(EngineHost.RunUntil(() => LevelScene.Spawner.InCombat(), Frames(10f)));
+            Assert.True(EngineHost.RunUntil(() => CombatWorld.Active<HoundShip>().Count > 0, Frames(10f)));
+            Assert.True(LevelScene.Spawner.InCombat());
 
             // every ship destroyed, the waiting scout too: the fight is over, and the level complete plays its victory theme
             LevelScene.Spawner.blockSpawn = true;

@@ -32,6 +32,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LevelOnePlayedStraightThroughMeetsScoutsAndAssassinsBeforeItEnds()
+        {
+            // the dialogue tapped through at once, a finger held on the first asteroid until it breaks
+            CombatWorld.StartFight();
+            Asteroid rock = LevelScene.Asteroids[0];
+            Input.SetMousePosition(LevelWorld.ScreenPoint(rock.transform.position));
+            Input.PressMouseButton(0);
+            Assert.True(EngineHost.RunUntil(() => rock.isdead, Frames(10f)));
+            Input.ReleaseMouseButton(0);
+
+            // the story tapped on as it comes, the ship's guns fight whatever comes until the level ends
+            bool scout = false, assassin = false;
+            Assert.True(EngineHost.RunUntil(() =>
+            {
+                if (StoryController.controller.BusyWithStory()) StoryController.controller.ScreenClicked();
+                scout |= CombatWorld.Active<DummyTarget>().Exists(d => d != LevelScene.Enemy);
+                assassin |= CombatWorld.Active<HoundShip>().Count > 0;
+                return LevelWorld.Flag("levelComplete").set;
+            }, Frames(60f)));
+            Assert.True(scout && assassin, "scout " + scout + ", assassin " + assassin);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
         public void DialogueTypesItsFramesAndTapsTurnThePages()
         {
             LevelWorld.EnterLevel();
