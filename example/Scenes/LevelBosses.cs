@@ -2,7 +2,8 @@
 // two story bosses. Yama waits ahead of the ship with his own weapons, a flame ball launcher (BossFlameBallLauncher
 // firing BossFlameBalls) and a flame pulse that pushes and burns a ship close by (BossFlamePulse); Anubis waits out of
 // sight (inactive) with his: a shotgun (BossAnubisShotgun, its pellets a BossBasicWeapon of BossProjectiles fired with
-// it) and a bullet hell (BossAnubisBulletHell). Each takes a health bar from the HUD when it wakes.
+// it) and a bullet hell (BossAnubisBulletHell, whose Uni Bullet Hell shot controller fires rings of BossProjectiles).
+// Each takes a health bar from the HUD when it wakes.
 //
 // The story (flags and chapters in GameData.Progression): the intro is told at once; its end sets introTold, which
 // wakes Yama (his startFlag) and is saved on its own (StoryIndividualFlagCheckpoint); Yama's death sets yamaDefeated
@@ -80,7 +81,8 @@ public static partial class LevelScene
                     w.clipAmount = 3;
                     w.clipReloadTime = 2f;
                 }),
-                BossGun<BossFlamePulse>(y.transform, "FlamePulse", null, 3f, 6f, p =>
+                // its reach a little over the distance where his path agent stops (endReachedDistance 8)
+                BossGun<BossFlamePulse>(y.transform, "FlamePulse", null, 3f, 10f, p =>
                 {
                     // at full priority within its push distance, none beyond
                     p.priorityCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(p.Range, 1f), new Keyframe(p.Range + 0.5f, 0f));
@@ -114,7 +116,13 @@ public static partial class LevelScene
             {
                 BossGun<BossAnubisShotgun>(a.transform, "Shotgun", null, 2f, 12f, s => s.pairedWith = new BossWeapon[] { pellets }),
                 pellets,
-                BossGun<BossAnubisBulletHell>(a.transform, "BulletHell", null, 5f, 20f, b => b.projectileFireTime = 1.5f),
+                BossGun<BossAnubisBulletHell>(a.transform, "BulletHell", null, 5f, 20f, b =>
+                {
+                    b.projectileFireTime = 1.5f;
+                    // its shot controller (Uni Bullet Hell) fires a ring of these from him
+                    b.shotControlScript.m_bulletPrefab = BossShot<BossProjectile>("HellBullet", 20, 8f);
+                    b.shotControlScript.m_bulletNum = 16;
+                }),
             };
         });
     }

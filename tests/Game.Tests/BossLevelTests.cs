@@ -61,6 +61,42 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void YamasFlamePulseReachesTheShipFromWhereHeStops()
+        {
+            EnterLevelTwo();
+            CombatWorld.PassStory();
+            Yama yama = LevelScene.Yama;
+            Rigidbody ship = LevelScene.Ship.GetComponent<Rigidbody>();
+
+            // he flies in to a little way off the ship (his path agent's end distance), from where his flame pulse burns
+            // it and pushes it away from him: the only push the ship gets
+            Assert.True(EngineHost.RunUntil(() => ship.velocity != Vector3.zero, Frames(20f)));
+            Vector3 away = CombatWorld.ShipPosition - yama.transform.position;
+            Assert.True(away.magnitude > yama.GetComponent<Pathfinding.AIPathAgent>().endReachedDistance - 0.5f, away.magnitude.ToString());
+            Assert.True(Vector3.Dot(ship.velocity, away) > 0f);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
+        public void AnubisBulletHellSendsARingOfShotsOutFromHimThatHitTheShip()
+        {
+            EnterLevelTwo();
+            CombatWorld.PassStory();
+            LevelScene.Yama.DoDamage(null, LevelScene.Yama.health, BaseProjectile.DamageType.Heavy);
+            CombatWorld.PassStory();
+            UbhShotCtrl shots = LevelScene.Anubis.GetComponentInChildren<BossAnubisBulletHell>().shotControlScript;
+            System.Func<BossProjectile[]> ring = () => CombatWorld.Active<BossProjectile>().Where(p => p.name.StartsWith(shots.m_bulletPrefab.name)).ToArray();
+
+            // in range, his shot controller sends a whole ring out from him; a shot of it hits the ship
+            Assert.True(EngineHost.RunUntil(() => ring().Length == shots.m_bulletNum, Frames(20f)));
+            float shield = ShipController.control.gameShield;
+            Assert.True(EngineHost.RunUntil(() => ring().Any(p => p.hitPlayer), Frames(3f)));
+            EngineHost.Step();
+            Assert.True(ShipController.control.gameShield < shield);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        [Fact]
         public void TheToldIntroIsSavedAloneSoAfterARestartYamaAttacksAtOnce()
         {
             // level one finished: the game's story save
