@@ -30,7 +30,7 @@ public static partial class GameData
         return new[]
         {
             Objective("introTold", "firstAsteroidMined", "Mine an asteroid"),
-            Objective("enemiesArrived", "enemiesDefeated", "Destroy the pirate scouts"),
+            Objective("enemiesArrived", "enemiesDefeated", "Destroy the pirate scouts and an assassin"),
         };
     }
 

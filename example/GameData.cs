@@ -278,7 +278,7 @@ public static partial class GameData
                 unlocked = true, purchased = true, unlockCost = 0, threatLevel = 1f,
                 maximumResources = 50000, lootboxesAvailable = 1, difficulty = 0.2f, resources = 0.5f,
                 zoneName = "Ceres Belt", zoneText = "A quiet asteroid belt at the edge of the system.",
-                missionText = "Mine the belt and see off the pirate scouts.", levelType = LevelData.LevelType.normal,
+                missionText = "Mine the belt and see off the pirate scouts and assassins.", levelType = LevelData.LevelType.normal,
                 warningMessage = string.Empty, lockedOtherLevel = string.Empty
             },
             new LevelData

@@ -238,7 +238,7 @@ namespace Game.Tests
             EngineHost.Run(2);
             string shown = GuiController.report.infoReadOut.text;
             Assert.Contains("Mine an asteroid", shown);
-            Assert.DoesNotContain("Destroy the pirate scouts", shown);
+            Assert.DoesNotContain("Destroy the pirate scouts and an assassin", shown);
             Assert.True(GuiController.report.objectivesTitle.activeSelf);
 
             LevelWorld.Flag("firstAsteroidMined").set = true;
@@ -246,12 +246,12 @@ namespace Game.Tests
             EngineHost.Run(2);
             shown = GuiController.report.infoReadOut.text;
             Assert.DoesNotContain("Mine an asteroid", shown);
-            Assert.Contains("Destroy the pirate scouts", shown);
+            Assert.Contains("Destroy the pirate scouts and an assassin", shown);
 
             // the story's objective is never complete: the level ends by its flags, not by "Game Finished"
             LevelWorld.Flag("enemiesDefeated").set = true;
             EngineHost.Run(2);
-            Assert.DoesNotContain("Destroy the pirate scouts", GuiController.report.infoReadOut.text);
+            Assert.DoesNotContain("Destroy the pirate scouts and an assassin", GuiController.report.infoReadOut.text);
             Assert.DoesNotContain(UnityEngine.Debug.Lines, l => l.Contains("Game Finished"));
             Assert.Empty(EngineHost.Exceptions);
         }
