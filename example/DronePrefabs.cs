@@ -90,7 +90,7 @@ public static partial class Prefabs
     }
 
     /// <summary>A weapon's projectile (Projectile/&lt;type&gt;, registered with the weapons), which a drone fires too.</summary>
-    static GameObject Shot(WeaponType type)
+    public static GameObject Shot(WeaponType type)
     {
         return (GameObject)Resources.Load("Projectile/" + type, typeof(GameObject));
     }

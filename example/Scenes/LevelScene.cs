@@ -403,7 +403,7 @@ public static partial class LevelScene
         combat.overclockWeapon = Add<Overclock>("Overclock", ship);
         combat.temporalFieldWeapon = Add<TemporalFieldWeapon>("TemporalField", ship);
         combat.targetAcquisitionWeapon = Add<TargetAcquisitionWeapon>("TargetAcquisition", ship);
-        GameObject rocket = (GameObject)Resources.Load("Projectile/" + WeaponType.Missile1, typeof(GameObject));
+        GameObject rocket = Prefabs.Shot(WeaponType.Missile1);
         combat.rocketBarrageWeapon = Add<RocketBarrageWeapon>("RocketBarrage", ship, r =>
         {
             r.level1ProjectilePrefab = r.level2ProjectilePrefab = r.level3ProjectilePrefab = rocket;

@@ -46,7 +46,6 @@ namespace UnityEngine
                 string v = Convert.ToString(p.Value, CultureInfo.InvariantCulture);
                 lines.Add(t + "\t" + Uri.EscapeDataString(p.Key) + "\t" + Uri.EscapeDataString(v));
             }
-            Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllLines(FilePath, lines);
         }
 
