@@ -62,7 +62,8 @@ public static partial class StartupScene
             gui.LowQualityString = "Low";
         });
 
-        new GameObject("FPSCounter").AddComponent<FPSCounter>();
+        // the makers' FPS counter: a development build only, as the level's debug tools
+        if (Debug.isDebugBuild) new GameObject("FPSCounter").AddComponent<FPSCounter>();
     }
 
     /// <summary>The controllers the game keeps across scenes, with their data, in the order they wake

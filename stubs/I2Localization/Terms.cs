@@ -1,5 +1,5 @@
 // Stand-in for I2 Localization (Inter Illusion): the game's terms table (the language source asset of the scenes).
-// The translations themselves are not in the scripts: English holds each term's own name as its text.
+// The translations themselves are not in the scripts: English holds plain English text for each term.
 namespace I2.Loc
 {
     internal static class Terms
@@ -9,13 +9,13 @@ namespace I2.Loc
 
         /// <summary>One line per term: "Category/Term" then one translation per language, separated by ';'.</summary>
         internal const string Table = @"
-Intro_Scene/LowQualityString;LowQualityString
-Intro_Scene/HighQualityString;HighQualityString
-Intro_Scene/ExtremeQualityString;ExtremeQualityString
-LevelStrings/Level6WarpGate;Level6WarpGate
-LevelStrings/Level7GantryPower;Level7GantryPower
-LevelStrings/Level7GantryRessources;Level7GantryRessources
-LevelStrings/Level7GantryProduction;Level7GantryProduction
+Intro_Scene/LowQualityString;Low Quality
+Intro_Scene/HighQualityString;High Quality
+Intro_Scene/ExtremeQualityString;Extreme Quality
+LevelStrings/Level6WarpGate;Warp Gate
+LevelStrings/Level7GantryPower;Gantry Power
+LevelStrings/Level7GantryRessources;Gantry Resources
+LevelStrings/Level7GantryProduction;Gantry Production
 ";
     }
 }

@@ -145,6 +145,16 @@ namespace Game.Tests
             Assert.Equal(ru, Ship.Resources);
             Assert.Equal(WeaponType.Nothing, mining.currentWeaponType);
             Assert.Equal(1, InventoryController.GetInventoryQuantity(WeaponType.MiningLaser1));
+
+            // fitted back from storage, the hardpoint then opens its info panel, not the select panel
+            Tap(MothershipScene.WeaponSelect.tabHolder.GetComponentInChildren<InventoryTab>().button);
+            Assert.Equal(WeaponType.MiningLaser1, mining.currentWeaponType);
+            MothershipScene.GUI.ClosePanel();
+            EngineHost.Run(Frames(1f));
+            Assert.False(info.gameObject.activeSelf);
+            Tap(MothershipScene.HardpointPoint(mining.location));
+            Assert.True(info.gameObject.activeSelf);
+            Assert.False(MothershipScene.WeaponSelect.gameObject.activeSelf);
             Assert.Empty(EngineHost.Exceptions);
         }
 

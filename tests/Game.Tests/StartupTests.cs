@@ -54,9 +54,11 @@ namespace Game.Tests
             Assert.True(Gui.qualityCanvas.enabled);
             Assert.False(Gui.LoadingScreen.activeSelf);
             Assert.False(Gui.startButton.activeSelf);
+            // a player's build: no FPS counter on the start-up screen
+            Assert.Null(UnityEngine.Object.FindObjectOfType<FPSCounter>());
 
             Assert.True(EventSystem.Click(StartupScene.HighQualityButton.gameObject));
-            Assert.Equal("HighQualityString", Gui.qualityText.text);
+            Assert.Equal("High Quality", Gui.qualityText.text);
             Assert.True(Gui.startButton.activeSelf);
             Assert.True(EventSystem.Click(StartupScene.StartButton.gameObject));
             EngineHost.Step();

@@ -45,5 +45,9 @@ public class WeaponSelect : AnimationDisable
 		hardpoint.currentWeaponType = weapon;
 		MothershipGUI.instance.ClosePanel();
 		MothershipGUI.instance.OpenPanelHardpointInfoPanel(currentLocation);
+		foreach (HardpointPoint hardpointPoint in FindObjectsOfType<HardpointPoint>())
+		{
+			hardpointPoint.LoadData();
+		}
 	}
 }
